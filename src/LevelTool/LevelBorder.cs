@@ -1,0 +1,12 @@
+namespace LevelTool
+{
+    using Unit;
+    using UnityEngine;
+    /// <summary>
+    /// A component with no members of its own.
+    /// </summary>
+    public class LevelBorder : MonoBehaviour
+    {
+
+    }
+}
