@@ -24,8 +24,41 @@ public class FluidCreator : MonoBehaviour
     public Color m_GizmosColor = Color.green;
 
 
+    private void Start()
+    {
+        Spawn();
+    }
+
+    /// <summary>
+    /// Drops m_SpawnNum units of m_FluidState as children: anywhere in the circle of m_SpawnRange,
+    /// or in the m_SpawnWidth by m_SpawnHeigh box for gas, which fades after m_FluidLifeTime.
+    /// </summary>
     private void Spawn()
     {
+        // One prefab per state, e.g. Objectitem/Water.
+        FluidUnit prefab = Resources.Load<FluidUnit>("Objectitem/" + m_FluidState);
+        if (prefab == null)
+            return;
+
+        for (int i = 0; i < m_SpawnNum; i++)
+        {
+            Vector3 offset;
+            if (m_FluidState == FluidUnit.State.Gas)
+            {
+                offset = new Vector3(Random.Range(-0.5f, 0.5f) * m_SpawnWidth, Random.Range(-0.5f, 0.5f) * m_SpawnHeigh, 0f);
+            }
+            else
+            {
+                offset = Random.insideUnitCircle * m_SpawnRange;
+            }
+
+            FluidUnit unit = Instantiate(prefab, transform);
+            unit.transform.position = transform.position + offset;
+            if (m_FluidState == FluidUnit.State.Gas)
+            {
+                Destroy(unit.gameObject, m_FluidLifeTime);
+            }
+        }
     }
 
     private void Stop()
@@ -84,10 +117,20 @@ public class FluidCreator : MonoBehaviour
     [ContextMenu("Spawn")]
     private void PreSpawn()
     {
+        ClearChild();
+        Spawn();
     }
 
     [ContextMenu("Clear")]
     private void ClearChild()
     {
+        // The context menu runs in the editor, where only DestroyImmediate is allowed.
+        for (int i = transform.childCount - 1; i >= 0; i--)
+        {
+            if (Application.isPlaying)
+                Destroy(transform.GetChild(i).gameObject);
+            else
+                DestroyImmediate(transform.GetChild(i).gameObject);
+        }
     }
 }

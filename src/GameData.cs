@@ -171,7 +171,7 @@ public class GameData
     /// <param name="num"></param>
     /// <param name="startPos"></param>
     /// <returns></returns>
-    public static void SetCoin(int num, Vector3? startPos, bool isAdd = true) {
+    public static void SetCoin(int num, Vector3? startPos = null, bool isAdd = true) {
         // With isAdd false, num replaces the balance instead of being added. Nothing stops the sum
         // from going negative or overflowing int.
         var totalGold = isAdd ? GameData.GetCoin() + num : num;
@@ -477,7 +477,7 @@ public class GameData
                     int uidInt = Convert.ToInt32(deviceUid, 16);
                     // Mode_OldUser is the last enum value and is left out of the random split, so
                     // new users fall into the first modulo groups. With four values, modulo is 3,
-                    // and remainder 2 (Mode_C) lands in the default branch as Mode_OldUser.
+                    // one group for each of Mode_Default, Mode_B and Mode_C.
                     int modulo = Enum.GetValues(typeof(GameModeType)).Length - 1;//比较特殊， Mode_OldUser不算
                     uidInt = modulo > 0 ? (uidInt % modulo) : 0;
                     Debug.Log("##########AB Test uid New User===========modulo=" + modulo);
@@ -488,6 +488,9 @@ public class GameData
                             break;
                         case 1:
                             ABGameType = GameModeType.Mode_B;
+                            break;
+                        case 2:
+                            ABGameType = GameModeType.Mode_C;
                             break;
                         default:
                             ABGameType = GameModeType.Mode_OldUser;

@@ -9,7 +9,7 @@ public class LevelGuidMT : MonoBehaviour
         if (PlayerPrefs.GetInt("_NewGuide_", 0) == 1)
             return;
 
-        var plugUnit = this.GetComponentInParent<PlugUnit>();
+        var plugUnit = this.GetComponentInParent<PlugUnitBase>();
         if (plugUnit == null)
             return;
 

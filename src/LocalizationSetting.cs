@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TORVILOR;
 using UI.Localization;
 using UnityEngine;
-using UnityEngine.Events;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
-using SimpleJSON;
-using TFramework;
 
 //----------------------
 // PartLevelChapter

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
-using SimpleJSON;
-using TFramework;
 
 //----------------------
 // PartLevelPoint

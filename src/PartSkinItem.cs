@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
-using SimpleJSON;
-using TFramework;
 
 //----------------------
 // PartSkinItem

@@ -1,4 +1,3 @@
-using Facebook.Unity;
 using Spine.Unity;
 using System;
 using System.Collections;

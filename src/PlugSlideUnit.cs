@@ -109,6 +109,10 @@ public class PlugSlideUnit : PlugUnitBase, IPointerClickHandler, IPointerDownHan
         StopAllCoroutines();
         StartCoroutine(MoveTo(b_IsNowLeft));
         TUtility.Vibrate();
+        if (OnUnlockMove != null)
+        {
+            OnUnlockMove();
+        }
     }
 
     private IEnumerator MoveTo(bool toRightSide, bool addCount = true)
@@ -162,7 +166,7 @@ public class PlugSlideUnit : PlugUnitBase, IPointerClickHandler, IPointerDownHan
     public override IEnumerator DoHint()
     {
         yield return StartCoroutine(MoveTo(b_IsNowLeft));
-        yield return new WaitForSeconds(HintDelay);
+        yield return new WaitForSeconds(HintDelayTime);
     }
 
 

@@ -1,8 +1,6 @@
-using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pridador.CoreFrameworkExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Pridador.CoreFrameworkExtensions;
 
 public class UIGamePause : UIWindowBase
 {
@@ -68,11 +67,7 @@ public class UIGamePause : UIWindowBase
 
     public void ButtonEvent_Main()
     {
-        UIManager.Instance.OpenWindow<UIPreloading>(EUIName.Preloading, (win) =>
-        {
-            // A null level opens the main menu instead of a level.
-            win.OpenLevel(null);
-        });
+        UIManager.Instance.ReturnMainMenu();
         Common.PlaySoundEffect("Common:button");
         TUtility.Vibrate(1);
     }

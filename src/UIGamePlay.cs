@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Pridador.CoreFrameworkExtensions;
 #if WJDEBUG_MODE
 using com.wjUtils;
 #endif
@@ -162,6 +161,7 @@ public class UIGamePlay : UIWindowBase
     {
         Common.PlaySoundEffect("Common:button");
         TUtility.Vibrate(1);
+        UIManager.Instance.OpenWindow<UIGamePause>(EUIName.GamePause);
     }
 
     public void ButtonEvent_Replay()

@@ -1,5 +1,3 @@
-using DG.Tweening;
-using Facebook.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using UI;

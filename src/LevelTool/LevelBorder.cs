@@ -1,6 +1,5 @@
 namespace LevelTool
 {
-    using Unit;
     using UnityEngine;
     /// <summary>
     /// A component with no members of its own.
