@@ -15,6 +15,8 @@ public class ApplicationScene : MonoBehaviour
     {
         // Static state outlives a reload of this scene, so it starts over here.
         GetGDPRFinish = false;
+        // Kept across loads to watch the network, since each load closes every window.
+        DontDestroyOnLoad(gameObject);
     }
 
     private void Start()
@@ -30,8 +32,13 @@ public class ApplicationScene : MonoBehaviour
         GameData.InitABType();
 
         WJUtils.CheckEUUser(OnCheckEUUser);
+    }
 
-        if (Application.internetReachability == NetworkReachability.NotReachable && UIManager.Instance != null)
+    private void Update()
+    {
+        // The warning stays up while the device has no network; it closes itself once it has.
+        if (Application.internetReachability == NetworkReachability.NotReachable && UIManager.Instance != null
+            && UIManager.Instance.GetOpenWindow<UINetWarning>(EUIName.NetWarning) == null)
         {
             UIManager.Instance.OpenWindow<UINetWarning>(EUIName.NetWarning);
         }

@@ -123,10 +123,11 @@ public class GameManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        // Instance keeps the destroyed manager, as in Unity: it compares equal to null, and windows
+        // closing on the next scene load can still unsubscribe from its events.
         if (Instance == this)
         {
             HideBannerAds();
-            Instance = null;
         }
     }
 

@@ -1,0 +1,272 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 8 and 9: the hero's, fluids' and mines' rules, in a built level with bodies placed on the way.</summary>
+public class LevelRuleTests : LevelPlayTest
+{
+    private readonly List<bool> m_Overs = new List<bool>();
+
+    private GameManager Level()
+    {
+        var gm = LoadLevel();
+        gm.OnGameOver += win => m_Overs.Add(win);
+        return gm;
+    }
+
+    private static GameObject Treasures(int count, float x, float y, float step)
+    {
+        var root = new GameObject("Treasure");
+        root.SetActive(false);
+        for (int i = 0; i < count; i++)
+            Body("Untagged", x + i * step, y, false, 0.3f).transform.SetParent(root.transform);
+        root.AddComponent<TreasureCreator>();
+        root.SetActive(true);
+        return root;
+    }
+
+    private static FluidCreator Creator(FluidUnit.State state, int count, float x, float y, float range = 0.5f)
+    {
+        var creator = new GameObject("Creator").AddComponent<FluidCreator>();
+        creator.transform.position = new Vector3(x, y, 0f);
+        creator.m_FluidState = state;
+        creator.m_SpawnNum = count;
+        creator.m_SpawnRange = range;
+        creator.m_FluidLifeTime = 1f;
+        return creator;
+    }
+
+    [Fact]
+    public void Hero_walks_takes_the_target_and_wins_in_the_win_pose()
+    {
+        Level();
+        Wait(0.5f);
+        Assert.True(Hero.transform.position.x > 0.5f);
+        Assert.Equal(1f, HeroAnim.GetFloat("moveSpeed"));
+        Plug.OnPointerClick(Pointer());
+        Wait(1.2f);
+        Assert.Null(GameObject.FindGameObjectWithTag("LevelTarget"));
+        Assert.NotNull(GameObject.Find("baodian(Clone)"));
+        Assert.True(HeroAnim.GetBool("victory"));
+        Assert.Equal(new[] { true }, m_Overs);
+    }
+
+    [Fact]
+    public void Hero_turns_round_after_a_second_stuck()
+    {
+        Level();
+        Wait(0.1f);
+        Hero.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        var skeleton = Hero.GetComponentInChildren<Spine.Unity.SkeletonAnimator>().skeleton;
+        Wait(0.9f);
+        Assert.True(skeleton.FlipX);
+        Wait(0.3f);
+        Assert.False(skeleton.FlipX);
+    }
+
+    [Theory]
+    [InlineData("Hot", true, PlayerController.EFinishType.Fire)]
+    [InlineData("Hot", false, PlayerController.EFinishType.Fire)]
+    [InlineData("Gas", true, PlayerController.EFinishType.Gas)]
+    [InlineData("Electric", true, PlayerController.EFinishType.Elect)]
+    [InlineData("DeadObject", true, PlayerController.EFinishType.Stone)]
+    [InlineData("DeadObject", false, PlayerController.EFinishType.Stone)]
+    public void Hazard_kills_the_hero_and_the_loss_follows_two_seconds_later(string tag, bool trigger, PlayerController.EFinishType death)
+    {
+        Level();
+        Body(tag, 1f, 0f, trigger);
+        Wait(0.5f);
+        Assert.Equal((float)death, HeroAnim.GetFloat("finishType"));
+        Assert.Empty(m_Overs);
+        Wait(2f);
+        Assert.Equal(new[] { false }, m_Overs);
+    }
+
+    [Theory]
+    [InlineData(-5f, true)]
+    [InlineData(-2f, false)]
+    public void Falling_object_kills_only_when_it_falls_fast(float speed, bool kills)
+    {
+        Level();
+        var stone = Body("DeadObjectSpeed", 0.5f, 1.5f);
+        stone.AddComponent<VelocityRecorder>();
+        stone.GetComponent<Rigidbody2D>().velocity = new Vector2(0f, speed);
+        Wait(0.6f);
+        Assert.NotNull(GameObject.Find("shouji(Clone)"));
+        Assert.Equal(kills ? (float)PlayerController.EFinishType.Stone : 0f, HeroAnim.GetFloat("finishType"));
+    }
+
+    [Fact]
+    public void Mask_picked_on_the_way_keeps_gas_off()
+    {
+        Level();
+        var mask = Body("AttachItem", 1f);
+        mask.name = "Mask";
+        Body("Gas", 2f, 0f, true);
+        Wait(1.2f);
+        Assert.True(mask == null);
+        Assert.True(HeroAnim.GetBool("MaskOn"));
+        Wait(2f);
+        Assert.Equal(0f, HeroAnim.GetFloat("finishType"));
+        Assert.Empty(m_Overs);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void Enemy_kills_the_hero_unless_the_hero_holds_the_sword(bool sword)
+    {
+        Level();
+        if (sword)
+            Body("AttachItem", 1f).name = "LightSword";
+        var enemy = Body("Enemy", 2f);
+        enemy.layer = LayerMask.NameToLayer("Character");
+        enemy.AddComponent<EnemyCommonUnit>();
+        Wait(1.2f);
+        Assert.Equal(sword, enemy == null);
+        Assert.Equal(sword, HeroAnim.GetBool("attack"));
+        Assert.Equal(sword ? "lightsword" : null, Hero.GetComponentInChildren<Spine.Unity.SkeletonAnimator>().skeleton.FindSlot("weapon").Attachment?.Name);
+        Assert.Equal(sword ? 0f : (float)PlayerController.EFinishType.Lose, HeroAnim.GetFloat("finishType"));
+    }
+
+    [Theory]
+    [InlineData(15, true)]
+    [InlineData(14, false)]
+    public void Treasure_level_is_won_once_fifteen_are_collected(int count, bool won)
+    {
+        Level();
+        var root = Treasures(count, 1f, 0f, 0.05f);
+        Wait(0.1f);
+        Plug.OnPointerClick(Pointer());
+        Wait(2.5f);
+        Assert.Equal(0, root.transform.childCount);
+        Assert.Equal(won ? new[] { true } : new bool[0], m_Overs);
+    }
+
+    [Theory]
+    [InlineData(1, false)]
+    [InlineData(3, true)]
+    public void Lava_burns_treasure_and_the_level_is_lost_once_too_few_are_left(int burnt, bool lost)
+    {
+        Level();
+        var root = Treasures(16, 0f, 6f, 1f);
+        var lava = Resources.Load<FluidUnit>("ObjectItem/Lava");
+        for (int i = 0; i < burnt; i++)
+            Object.Instantiate(lava).transform.position = new Vector3(i, 6f, 0f);
+        Wait(2.5f);
+        Assert.Equal(16 - burnt, root.transform.childCount);
+        Assert.Equal(lost ? new[] { false } : new bool[0], m_Overs);
+    }
+
+    [Fact]
+    public void Game_over_is_reported_once_when_the_hero_dies_after_the_win()
+    {
+        Level();
+        Wait(0.1f);
+        Plug.OnPointerClick(Pointer());
+        Wait(2.5f);
+        Body("Hot", Hero.transform.position.x, 0f, true);
+        Wait(2.5f);
+        Assert.Equal((float)PlayerController.EFinishType.Fire, HeroAnim.GetFloat("finishType"));
+        Assert.Equal(new[] { true }, m_Overs);
+    }
+
+    [Fact]
+    public void Cleared_stage_sends_the_hero_to_the_next_stage_point_and_the_last_stage_wins()
+    {
+        var gm = Level();
+        var stage = new GameObject("Stage2").transform;
+        var point = new GameObject("Point").transform;
+        point.position = new Vector3(-3f, 0f, 0f);
+        var pin2 = Object.Instantiate(Plug, stage);
+        gm.m_Stages = new[] { gm.m_Stages[0], new GameManager.LevelStage { Root = stage, Point = point } };
+        Wait(0.1f);
+        Assert.Equal(new[] { true, true, false }, Window<UIGamePlay>(EUIName.GamePlay).LevelPoint.Select(p => p.activeSelf));
+        Plug.OnPointerClick(Pointer());
+        Wait(2.5f);
+        var skeleton = Hero.GetComponentInChildren<Spine.Unity.SkeletonAnimator>().skeleton;
+        Assert.Equal(1, gm.NowLevelIndex);
+        Assert.True(Hero.IsMoveToPoint);
+        Assert.False(skeleton.FlipX);
+        Assert.Empty(m_Overs);
+        Wait(4f);
+        Assert.False(Hero.IsMoveToPoint);
+        Assert.True(skeleton.FlipX); // stopped, facing the way the point faces
+        Assert.Equal(0f, HeroAnim.GetFloat("moveSpeed"));
+        pin2.OnPointerClick(Pointer());
+        Wait(2f);
+        Assert.Equal(new[] { true }, m_Overs);
+        Assert.True(HeroAnim.GetBool("victory"));
+    }
+
+    [Theory]
+    [InlineData(FluidUnit.State.Water, "Hot", "yanwu(Clone)", 0f)]
+    [InlineData(FluidUnit.State.Water, "Stone", "yanwu(Clone)", 0f)]
+    [InlineData(FluidUnit.State.Water, "Bubble", "Bubble(Clone)", 0f)]
+    [InlineData(FluidUnit.State.Water, "Soap", "Bubble(Clone)", 0f)]
+    [InlineData(FluidUnit.State.Lava, "Cold", "Stone(Clone)", 1f)]
+    [InlineData(FluidUnit.State.Lava, "Stone", "Stone(Clone)", 1f)]
+    public void Fluid_reacts_to_what_it_falls_on(FluidUnit.State state, string tag, string product, float heroEmoji)
+    {
+        Level();
+        var creator = Creator(state, 40, 0f, 8f, 0.3f);
+        Body(tag, 0f, 8f, false, 2f);
+        Wait(0.1f);
+        Assert.Empty(creator.GetComponentsInChildren<FluidUnit>());
+        Assert.NotNull(GameObject.Find(product));
+        Assert.Equal(heroEmoji, HeroAnim.GetFloat("emojiType"));
+    }
+
+    [Fact]
+    public void Water_takes_electricity_and_passes_it_to_the_hero()
+    {
+        Level();
+        var water = Object.Instantiate(Resources.Load<FluidUnit>("ObjectItem/Water"));
+        water.transform.position = new Vector3(1.5f, 0.55f, 0f);
+        Body("Electric", 1.5f, 0.8f, true, 0.4f);
+        Wait(0.1f);
+        Assert.True(water.transform.Find("Electric").gameObject.activeSelf);
+        Wait(0.6f);
+        Assert.Equal((float)PlayerController.EFinishType.Elect, HeroAnim.GetFloat("finishType"));
+    }
+
+    [Fact]
+    public void Mine_blows_up_enemies_and_the_hero_but_not_other_bodies()
+    {
+        Level();
+        var mines = new[] { Body("Untagged", 1.2f), Body("Untagged", 5f, 5f), Body("Untagged", 5f, -5f) };
+        foreach (var mine in mines)
+            mine.AddComponent<MineUnit>();
+        var enemy = Body("Enemy", 6f, 5f);
+        enemy.layer = LayerMask.NameToLayer("Character");
+        enemy.AddComponent<EnemyCommonUnit>();
+        enemy.GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
+        Body("Stone", 6f, -5f).GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
+        Wait(0.8f);
+        Assert.Equal((float)PlayerController.EFinishType.Fire, HeroAnim.GetFloat("finishType"));
+        Assert.True(enemy == null);
+        Assert.True(mines[0] == null && mines[1] == null);
+        Assert.False(mines[2] == null);
+        Assert.NotNull(GameObject.Find("baozha(Clone)"));
+    }
+
+    [Theory]
+    [InlineData(FluidUnit.State.Water, 5)]
+    [InlineData(FluidUnit.State.Gas, 0)]
+    public void Fluid_creator_spawns_its_units_and_gas_fades_after_its_lifetime(FluidUnit.State state, int left)
+    {
+        Level();
+        var creator = Creator(state, 5, 0f, 8f);
+        Wait(0.1f);
+        var units = creator.GetComponentsInChildren<FluidUnit>();
+        Assert.Equal(5, units.Length);
+        foreach (var unit in units)
+        {
+            Assert.Equal(state, unit.FluidType);
+            Assert.InRange(Vector3.Distance(unit.transform.position, creator.transform.position), 0f, 0.71f);
+        }
+        Wait(1f);
+        Assert.Equal(left, creator.GetComponentsInChildren<FluidUnit>().Length);
+    }
+}
