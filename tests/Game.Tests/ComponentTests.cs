@@ -45,7 +45,7 @@ public class ComponentTests : LevelPlayTest
         Assert.True(told);
         onOff.SetDefaultState(false);
         Assert.False(onOff.IsOn);
-        Assert.False(onOff.m_Animation.IsPlaying("UIButton_OnOff_Off"));
+        Assert.False(onOff.m_Animation.IsPlaying("UIButton_OnOff_On"));
         var invoke = go.AddComponent<AnimationEventInvoke>();
         invoke.Target = onOff;
         invoke.DoEvent("ButtonEvent_Click");

@@ -8,8 +8,6 @@ using Xunit;
 /// <summary>Shared steps of the level tests: into a level through the menu, its pin, bodies on the way.</summary>
 public abstract class LevelPlayTest : GameTest
 {
-    static readonly System.IO.StreamWriter s_Err = new System.IO.StreamWriter("/tmp/explore/err.txt") { AutoFlush = true };
-    protected LevelPlayTest() { System.Console.SetError(s_Err); s_Err.WriteLine("=== " + GetType().Name); }
     protected static string Scene => SceneManager.GetActiveScene().name;
     protected static PlugSlideUnit Plug => GameObject.Find("Plug").GetComponent<PlugSlideUnit>();
     protected static PlayerController Hero => PlayerController.Instance;
@@ -79,6 +77,8 @@ public class LevelFlowTests : LevelPlayTest
         Assert.Equal(scene, GameManager.CurrentLevel.SceneName);
         Assert.Equal("Level " + scene.Substring(5), Window<UIGamePlay>(EUIName.GamePlay).Label_LevelNum.text);
         Assert.Contains("[track] levelStart 1 skin_a", Out);
+        Assert.Contains("[deltadna] levelStart " + scene.Substring(5), Out);
+        Assert.True(AdsManager.IsBannerShown);
     }
 
     [Fact]
@@ -173,12 +173,16 @@ public class LevelFlowTests : LevelPlayTest
         Wait(0.5f);
         Assert.Equal(1.3f, PinX(plug), 2);
         Assert.False(plug.IsUnlock);
+        Assert.Equal("0", gm.GetPlugSequence());
         plug.OnPointerClick(Pointer());
         Wait(0.5f);
         Assert.Equal(-1.3f, PinX(plug), 2);
         Assert.True(plug.IsUnlock);
         Wait(1.6f);
         Assert.True(gm.IsGameOver);
+        plug.OnPointerClick(Pointer());
+        Wait(0.5f);
+        Assert.Equal(-1.3f, PinX(plug), 2);
     }
 
     [Fact]
@@ -246,6 +250,8 @@ public class LevelFlowTests : LevelPlayTest
     {
         var over = Finish(false);
         var gm = GameManager.Instance;
+        Assert.InRange(gm.GameTime, 8f, 9f); // burnt at about 6.5 s, lost 2 s later
+        Assert.Equal("IQ " + (70 - gm.GameTime * 2).ToString("0.0"), over.Label_IQ.text);
         Assert.True(over.Root_Result[1].activeSelf);
         Assert.True(over.Root_LoseType[0].activeSelf);
         Assert.Equal(0, GameData.GetCoin());
@@ -271,6 +277,7 @@ public class LevelFlowTests : LevelPlayTest
         if (startType < 0)
         {
             Assert.NotNull(Window<UIMainMenu>(EUIName.MainMenu));
+            Assert.False(AdsManager.IsBannerShown);
             return;
         }
         Assert.Contains("[track] levelStart " + startType + " ", Out);

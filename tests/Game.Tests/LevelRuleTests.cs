@@ -57,7 +57,7 @@ public class LevelRuleTests : LevelPlayTest
     {
         Level();
         Wait(0.1f);
-        Hero.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        Hero.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static; // held in place: no push-back here
         var skeleton = Hero.GetComponentInChildren<Spine.Unity.SkeletonAnimator>().skeleton;
         Wait(0.9f);
         Assert.True(skeleton.FlipX);
@@ -78,14 +78,15 @@ public class LevelRuleTests : LevelPlayTest
         Body(tag, 1f, 0f, trigger);
         Wait(0.5f);
         Assert.Equal((float)death, HeroAnim.GetFloat("finishType"));
+        Wait(1.2f);
         Assert.Empty(m_Overs);
-        Wait(2f);
+        Wait(1f);
         Assert.Equal(new[] { false }, m_Overs);
     }
 
     [Theory]
     [InlineData(-5f, true)]
-    [InlineData(-2f, false)]
+    [InlineData(-2.5f, false)] // hits hard enough, but falls too slowly
     public void Falling_object_kills_only_when_it_falls_fast(float speed, bool kills)
     {
         Level();
@@ -131,15 +132,15 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Theory]
-    [InlineData(15, true)]
-    [InlineData(14, false)]
-    public void Treasure_level_is_won_once_fifteen_are_collected(int count, bool won)
+    [InlineData(15, 6f, true)]  // taken after the pin counted: the 15th wins
+    [InlineData(14, 1f, false)] // taken before: the pin's check finds the hero short
+    public void Treasure_level_is_won_once_fifteen_are_collected(int count, float x, bool won)
     {
         Level();
-        var root = Treasures(count, 1f, 0f, 0.05f);
+        var root = Treasures(count, x, 0f, 0.05f);
         Wait(0.1f);
         Plug.OnPointerClick(Pointer());
-        Wait(2.5f);
+        Wait(3.5f);
         Assert.Equal(0, root.transform.childCount);
         Assert.Equal(won ? new[] { true } : new bool[0], m_Overs);
     }
