@@ -21,8 +21,6 @@ public static class Time
     public static float unscaledDeltaTime => EngineHost.FrameTime;
     public static float fixedUnscaledDeltaTime => EngineHost.FrameTime;
     public static float time => (float)s_Time;
-    public static float unscaledTime => (float)s_Unscaled;
-    public static float realtimeSinceStartup => (float)s_Unscaled;
     public static int frameCount => s_Frame;
 }
 

@@ -21,9 +21,7 @@ public static class Mathf
     public static float Sqrt(float f) => (float)Math.Sqrt(f);
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-    public static int RoundToInt(float f) => (int)Math.Round(f);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
 }
 
@@ -147,7 +145,6 @@ public struct Color
     public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
     public static Color white => new Color(1f, 1f, 1f);
-    public static Color black => new Color(0f, 0f, 0f);
     public static Color red => new Color(1f, 0f, 0f);
     public static Color green => new Color(0f, 1f, 0f);
     public static Color clear => new Color(0f, 0f, 0f, 0f);

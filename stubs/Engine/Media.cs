@@ -56,13 +56,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
-        public void SetInteger(string name, int value) => m_Ints[name] = value;
-        public int GetInteger(string name) => m_Ints.TryGetValue(name, out var v) ? v : 0;
         public void SetBool(string name, bool value) => m_Bools[name] = value;
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => m_Bools[name] = true;
@@ -118,10 +115,9 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true, m_BlocksRaycasts = true;
+        [SerializeField] bool m_Interactable = true;
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 
     public sealed class Camera : Behaviour { }

@@ -223,7 +223,6 @@ public class Behaviour : Component
             Messages.Call(this, value ? "OnEnable" : "OnDisable");
         }
     }
-    public bool isActiveAndEnabled => m_Enabled && !m_GameObject.m_Template && m_GameObject.activeInHierarchy;
     internal override bool LifecycleEnabled => m_Enabled;
 }
 

@@ -14,14 +14,13 @@ public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 public sealed class Rigidbody2D : Component
 {
     [SerializeField] RigidbodyType2D m_BodyType;
-    [SerializeField] float m_Mass = 1f, m_GravityScale = 1f;
+    [SerializeField] float m_Mass = 1f;
 
     public Vector2 velocity { get; set; }
     public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
     public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
     public float mass { get => m_Mass; set => m_Mass = value; }
     /// <summary>Kept only: there is no gravity here.</summary>
-    public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
 
     /// <summary>Impulse adds force/mass to the velocity, Force adds force*fixedDeltaTime/mass; only dynamic bodies take forces.</summary>
     public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)

@@ -57,11 +57,9 @@ public static class Application
 
 public static class Screen
 {
-    static Rect? s_SafeArea;
     public static int width { get; set; }
     public static int height { get; set; }
     public static float dpi { get; set; }
-    public static Rect safeArea { get => s_SafeArea ?? new Rect(0f, 0f, width, height); set => s_SafeArea = value; }
 
     static Screen() => ResetDefaults();
 
@@ -70,7 +68,6 @@ public static class Screen
         width = 1080;
         height = 1920;
         dpi = 420f;
-        s_SafeArea = null;
     }
 }
 
@@ -150,6 +147,5 @@ public static class PlayerPrefs
     public static string GetString(string key) => GetString(key, string.Empty);
     public static string GetString(string key, string defaultValue) { Load(); return s_Strings.TryGetValue(key, out var v) ? v : defaultValue; }
     public static bool HasKey(string key) { Load(); return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key); }
-    public static void DeleteKey(string key) { Load(); s_Ints.Remove(key); s_Floats.Remove(key); s_Strings.Remove(key); Save(); }
     public static void DeleteAll() { Load(); s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear(); Save(); }
 }

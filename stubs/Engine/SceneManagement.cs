@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name => m_Name ?? string.Empty;
-        public bool IsValid() => !string.IsNullOrEmpty(m_Name);
     }
 
     public static class SceneManager

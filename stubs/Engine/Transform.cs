@@ -71,7 +71,6 @@ public class Transform : Component, IEnumerable
     }
 
     public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-    public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
     public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
     public Vector3 position
     {
@@ -89,7 +88,6 @@ public class Transform : Component, IEnumerable
 
     public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
     public Vector3 InverseTransformPoint(Vector3 p) => Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
     public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
     /// <summary>Degrees about the object's own axes.</summary>
     public void Rotate(Vector3 eulers) => m_LocalRotation *= Quaternion.Euler(eulers);

@@ -110,11 +110,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = string.Empty;
-        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
     }
 
     public class ScrollRect : UIBehaviour
