@@ -14,19 +14,16 @@ public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 public sealed class Rigidbody2D : Component
 {
     [SerializeField] RigidbodyType2D m_BodyType;
-    [SerializeField] float m_Mass = 1f;
 
     public Vector2 velocity { get; set; }
     public RigidbodyType2D bodyType { get => m_BodyType; set => m_BodyType = value; }
     public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-    public float mass { get => m_Mass; set => m_Mass = value; }
-    /// <summary>Kept only: there is no gravity here.</summary>
 
-    /// <summary>Impulse adds force/mass to the velocity, Force adds force*fixedDeltaTime/mass; only dynamic bodies take forces.</summary>
+    /// <summary>Mass 1: Impulse adds force to the velocity, Force adds force*fixedDeltaTime; only dynamic bodies take forces.</summary>
     public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
     {
         if (m_BodyType == RigidbodyType2D.Dynamic)
-            velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / (m_Mass > 0f ? m_Mass : 1f);
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
     }
 }
 
