@@ -8,7 +8,7 @@ using Xunit;
 public class ComponentTests : LevelPlayTest
 {
     [Fact]
-    public void AutoRotate_turns_by_its_speed_each_second()
+    public void AutoRotate_TurnsByItsSpeedEachSecond()
     {
         var go = new GameObject("Spinner");
         go.AddComponent<AutoRotate>().speed = new Vector3(0f, 0f, 90f);
@@ -20,7 +20,7 @@ public class ComponentTests : LevelPlayTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ButtonClickAnimation_plays_only_on_an_interactable_button(bool interactable)
+    public void ButtonClickAnimation_PlaysOnlyOnAnInteractableButton(bool interactable)
     {
         var go = new GameObject("Button");
         go.AddComponent<Button>().interactable = interactable;
@@ -32,7 +32,7 @@ public class ComponentTests : LevelPlayTest
     }
 
     [Fact]
-    public void ButtonOnOff_click_flips_plays_and_reports_and_an_event_can_click_it()
+    public void ButtonOnOff_ClickFlipsPlaysAndReportsAndAnEventCanClickIt()
     {
         var go = new GameObject("OnOff");
         var onOff = go.AddComponent<ButtonOnOff>();
@@ -57,7 +57,7 @@ public class ComponentTests : LevelPlayTest
     [Theory]
     [InlineData(3f, true)]
     [InlineData(0.5f, false)]
-    public void PlaySoundCollision_sounds_only_when_its_body_hits_fast(float speed, bool sounds)
+    public void PlaySoundCollision_SoundsOnlyWhenItsBodyHitsFast(float speed, bool sounds)
     {
         var go = Body("Untagged", 0f);
         go.AddComponent<PlaySoundCollision>().SoundKey = "hit" + speed;
@@ -70,14 +70,14 @@ public class ComponentTests : LevelPlayTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void PlaySoundSource_follows_the_sound_setting(bool muted)
+    public void PlaySoundSource_FollowsTheSoundSetting(bool muted)
     {
         WJSound2D.MuteSoundEffect = muted;
         Assert.Equal(muted, new GameObject("Sound").AddComponent<PlaySoundSource>().GetComponent<AudioSource>().mute);
     }
 
     [Fact]
-    public void PlugSetSortOrder_sets_the_sorting_group_by_message()
+    public void PlugSetSortOrder_SetsTheSortingGroupByMessage()
     {
         var go = new GameObject("Pin");
         var group = go.AddComponent<SortingGroup>();
@@ -88,7 +88,7 @@ public class ComponentTests : LevelPlayTest
     }
 
     [Fact]
-    public void PlayerTimelineAttach_shows_the_mask()
+    public void PlayerTimelineAttach_ShowsTheMask()
     {
         var go = new GameObject("TimelineHero");
         go.AddComponent<SpineAttachmentChange>();
@@ -98,7 +98,7 @@ public class ComponentTests : LevelPlayTest
     }
 
     [Fact]
-    public void LevelGuidMT_tracks_the_first_pin_move_once_per_install()
+    public void LevelGuidMT_TracksTheFirstPinMoveOncePerInstall()
     {
         LoadLevel();
         new GameObject("Guide").AddComponent<LevelGuidMT>().transform.SetParent(Plug.transform);

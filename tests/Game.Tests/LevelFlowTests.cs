@@ -65,7 +65,7 @@ public class LevelFlowTests : LevelPlayTest
     [InlineData(0, 0, "Level1", true)]
     [InlineData(1, 0, "Level2", false)]
     [InlineData(6, 3, "Level4", true)] // every level done: the last played one again
-    public void Start_picks_the_level_plays_its_opening_and_opens_the_hud(int done, int lastPlay, string scene, bool opening)
+    public void StartPicksTheLevelPlaysItsOpeningAndOpensTheHud(int done, int lastPlay, string scene, bool opening)
     {
         GameData.SetLevelIndex(done);
         GameData.SetLevelLastPlay(lastPlay);
@@ -82,7 +82,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Hud_shows_stage_dots_and_replay_after_the_first_pin_restarts_without_cutscene()
+    public void HudShowsStageDotsAndReplayAfterTheFirstPinRestartsWithoutCutscene()
     {
         var gm = StartLevel();
         var hud = Window<UIGamePlay>(EUIName.GamePlay);
@@ -101,7 +101,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Hint_after_the_reward_video_restarts_in_a_hint_run_with_the_hand_on_the_last_pin()
+    public void HintAfterTheRewardVideoRestartsInAHintRunWithTheHandOnTheLastPin()
     {
         StartLevel();
         Window<UIGamePlay>(EUIName.GamePlay).ButtonEvent_Hint();
@@ -119,7 +119,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Pause_button_opens_the_pause_window_and_stops_the_level()
+    public void PauseButtonOpensThePauseWindowAndStopsTheLevel()
     {
         StartLevel();
         Window<UIGamePlay>(EUIName.GamePlay).ButtonEvent_Pause();
@@ -132,7 +132,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Tapped_key_pin_slides_to_the_far_end_unlocks_and_wins_the_level()
+    public void TappedKeyPinSlidesToTheFarEndUnlocksAndWinsTheLevel()
     {
         var gm = StartLevel();
         var plug = Plug;
@@ -151,7 +151,7 @@ public class LevelFlowTests : LevelPlayTest
     [InlineData(60f, true)]
     [InlineData(40f, false)]  // short of PlugDragThredhold
     [InlineData(-60f, false)] // toward the closed end
-    public void Drag_slides_the_pin_only_past_the_threshold_toward_the_open_end(float dx, bool slides)
+    public void DragSlidesThePinOnlyPastTheThresholdTowardTheOpenEnd(float dx, bool slides)
     {
         StartLevel();
         var plug = Plug;
@@ -163,7 +163,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Key_pin_unlocks_after_its_count_and_ignores_taps_while_it_moves()
+    public void KeyPinUnlocksAfterItsCountAndIgnoresTapsWhileItMoves()
     {
         var gm = StartLevel();
         var plug = Plug;
@@ -186,7 +186,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Pin_that_hits_another_pin_bounces_back_without_counting()
+    public void PinThatHitsAnotherPinBouncesBackWithoutCounting()
     {
         StartLevel();
         var plug = Plug;
@@ -201,7 +201,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Win_shows_iq_adds_coins_and_skin_progress_and_continues_to_the_next_level()
+    public void WinShowsIqAddsCoinsAndSkinProgressAndContinuesToTheNextLevel()
     {
         var over = Finish(true);
         float time = GameManager.Instance.GameTime;
@@ -220,7 +220,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Win_that_fills_the_skin_progress_opens_the_unlock_window_for_that_skin()
+    public void WinThatFillsTheSkinProgressOpensTheUnlockWindowForThatSkin()
     {
         SkinManager.Instance.AddProgress(70);
         var over = Finish(true);
@@ -235,7 +235,7 @@ public class LevelFlowTests : LevelPlayTest
     [InlineData("ButtonEvent_WinReplay", "[track] levelStart 6 ", 50)]
     [InlineData("ButtonEvent_MoreCoin", "[ads] reward GameOverMoreCoin watched", 250)]
     [InlineData("ButtonEvent_Rate", "[url] market://details?id=", 50)]
-    public void Win_buttons(string button, string line, int coins)
+    public void WinButtons(string button, string line, int coins)
     {
         var over = Finish(true);
         Wait(0.1f);
@@ -246,7 +246,7 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void Lose_offers_the_hint_and_restarts_the_level_when_its_countdown_ends()
+    public void LoseOffersTheHintAndRestartsTheLevelWhenItsCountdownEnds()
     {
         var over = Finish(false);
         var gm = GameManager.Instance;
@@ -268,7 +268,7 @@ public class LevelFlowTests : LevelPlayTest
     [InlineData("ButtonEvent_Replay", "[deltadna] levelReplay", 7)]
     [InlineData("ButtonEvent_NoThanks", "[ads] insert OverNoThanks", 9)]
     [InlineData("ButtonEvent_Main", "[ads] insert OverReturnMain", -1)]
-    public void Lose_buttons_restart_the_level_or_go_to_the_menu(string button, string line, int startType)
+    public void LoseButtonsRestartTheLevelOrGoToTheMenu(string button, string line, int startType)
     {
         var over = Finish(false);
         typeof(UIGameOver).GetMethod(button).Invoke(over, null);

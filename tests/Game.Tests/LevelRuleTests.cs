@@ -38,7 +38,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Hero_walks_takes_the_target_and_wins_in_the_win_pose()
+    public void HeroWalksTakesTheTargetAndWinsInTheWinPose()
     {
         Level();
         Wait(0.5f);
@@ -53,7 +53,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Hero_turns_round_after_a_second_stuck()
+    public void HeroTurnsRoundAfterASecondStuck()
     {
         Level();
         Wait(0.1f);
@@ -72,7 +72,7 @@ public class LevelRuleTests : LevelPlayTest
     [InlineData("Electric", true, PlayerController.EFinishType.Elect)]
     [InlineData("DeadObject", true, PlayerController.EFinishType.Stone)]
     [InlineData("DeadObject", false, PlayerController.EFinishType.Stone)]
-    public void Hazard_kills_the_hero_and_the_loss_follows_two_seconds_later(string tag, bool trigger, PlayerController.EFinishType death)
+    public void HazardKillsTheHeroAndTheLossFollowsTwoSecondsLater(string tag, bool trigger, PlayerController.EFinishType death)
     {
         Level();
         Body(tag, 1f, 0f, trigger);
@@ -87,7 +87,7 @@ public class LevelRuleTests : LevelPlayTest
     [Theory]
     [InlineData(-5f, true)]
     [InlineData(-2.5f, false)] // hits hard enough, but falls too slowly
-    public void Falling_object_kills_only_when_it_falls_fast(float speed, bool kills)
+    public void FallingObjectKillsOnlyWhenItFallsFast(float speed, bool kills)
     {
         Level();
         var stone = Body("DeadObjectSpeed", 0.5f, 1.5f);
@@ -99,7 +99,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Mask_picked_on_the_way_keeps_gas_off()
+    public void MaskPickedOnTheWayKeepsGasOff()
     {
         Level();
         var mask = Body("AttachItem", 1f);
@@ -116,7 +116,7 @@ public class LevelRuleTests : LevelPlayTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Enemy_kills_the_hero_unless_the_hero_holds_the_sword(bool sword)
+    public void EnemyKillsTheHeroUnlessTheHeroHoldsTheSword(bool sword)
     {
         Level();
         if (sword)
@@ -134,7 +134,7 @@ public class LevelRuleTests : LevelPlayTest
     [Theory]
     [InlineData(15, 6f, true)]  // taken after the pin counted: the 15th wins
     [InlineData(14, 1f, false)] // taken before: the pin's check finds the hero short
-    public void Treasure_level_is_won_once_fifteen_are_collected(int count, float x, bool won)
+    public void TreasureLevelIsWonOnceFifteenAreCollected(int count, float x, bool won)
     {
         Level();
         var root = Treasures(count, x, 0f, 0.05f);
@@ -148,7 +148,7 @@ public class LevelRuleTests : LevelPlayTest
     [Theory]
     [InlineData(1, false)]
     [InlineData(3, true)]
-    public void Lava_burns_treasure_and_the_level_is_lost_once_too_few_are_left(int burnt, bool lost)
+    public void LavaBurnsTreasureAndTheLevelIsLostOnceTooFewAreLeft(int burnt, bool lost)
     {
         Level();
         var root = Treasures(16, 0f, 6f, 1f);
@@ -161,7 +161,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Game_over_is_reported_once_when_the_hero_dies_after_the_win()
+    public void GameOverIsReportedOnceWhenTheHeroDiesAfterTheWin()
     {
         Level();
         Wait(0.1f);
@@ -174,7 +174,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Cleared_stage_sends_the_hero_to_the_next_stage_point_and_the_last_stage_wins()
+    public void ClearedStageSendsTheHeroToTheNextStagePointAndTheLastStageWins()
     {
         var gm = Level();
         var stage = new GameObject("Stage2").transform;
@@ -208,7 +208,7 @@ public class LevelRuleTests : LevelPlayTest
     [InlineData(FluidUnit.State.Water, "Soap", "Bubble(Clone)", 0f)]
     [InlineData(FluidUnit.State.Lava, "Cold", "Stone(Clone)", 1f)]
     [InlineData(FluidUnit.State.Lava, "Stone", "Stone(Clone)", 1f)]
-    public void Fluid_reacts_to_what_it_falls_on(FluidUnit.State state, string tag, string product, float heroEmoji)
+    public void FluidReactsToWhatItFallsOn(FluidUnit.State state, string tag, string product, float heroEmoji)
     {
         Level();
         var creator = Creator(state, 40, 0f, 8f, 0.3f);
@@ -220,7 +220,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Water_takes_electricity_and_passes_it_to_the_hero()
+    public void WaterTakesElectricityAndPassesItToTheHero()
     {
         Level();
         var water = Object.Instantiate(Resources.Load<FluidUnit>("ObjectItem/Water"));
@@ -233,7 +233,7 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void Mine_blows_up_enemies_and_the_hero_but_not_other_bodies()
+    public void MineBlowsUpEnemiesAndTheHeroButNotOtherBodies()
     {
         Level();
         var mines = new[] { Body("Untagged", 1.2f), Body("Untagged", 5f, 5f), Body("Untagged", 5f, -5f) };
@@ -255,7 +255,7 @@ public class LevelRuleTests : LevelPlayTest
     [Theory]
     [InlineData(FluidUnit.State.Water, 5)]
     [InlineData(FluidUnit.State.Gas, 0)]
-    public void Fluid_creator_spawns_its_units_and_gas_fades_after_its_lifetime(FluidUnit.State state, int left)
+    public void FluidCreatorSpawnsItsUnitsAndGasFadesAfterItsLifetime(FluidUnit.State state, int left)
     {
         Level();
         var creator = Creator(state, 5, 0f, 8f);
