@@ -9,9 +9,8 @@ public static class WJSound2D
 
     private static AudioSource s_BgAudioSource;
 
-    // The last sound effect played ("Bank:clip"), and the background clip last asked for.
+    // The last sound effect played ("Bank:clip").
     public static string LastEffect { get; private set; }
-    public static string BackgroundClip { get; private set; }
 
     public static bool MuteSoundEffect
     {
@@ -58,7 +57,6 @@ public static class WJSound2D
 
     public static void PlayBackground(string name)
     {
-        BackgroundClip = name;
         AudioSource source = BgAudioSource;
         source.mute = MuteBackground;
         if (!source.mute) source.Play();
