@@ -78,9 +78,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Mute;
-        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
@@ -90,18 +88,13 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         [SerializeField] float duration = 5f;
-        [SerializeField] bool loop = true;
         public struct MainModule
         {
             readonly ParticleSystem m_System;
             internal MainModule(ParticleSystem system) { m_System = system; }
             public float duration => m_System.duration;
-            public bool loop => m_System.loop;
         }
         public MainModule main => new MainModule(this);
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public sealed class Canvas : Behaviour
