@@ -17,7 +17,7 @@ public static class Time
 
     public static float timeScale { get => s_TimeScale; set => s_TimeScale = Math.Max(0f, value); }
     public static float deltaTime => EngineHost.FrameTime * s_TimeScale;
-    public static float fixedDeltaTime => EngineHost.FrameTime * s_TimeScale;
+    public static float fixedDeltaTime => EngineHost.FrameTime;
     public static float unscaledDeltaTime => EngineHost.FrameTime;
     public static float fixedUnscaledDeltaTime => EngineHost.FrameTime;
     public static float time => (float)s_Time;

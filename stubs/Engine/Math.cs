@@ -204,22 +204,16 @@ public static class Random
 
 public struct LayerMask
 {
-    static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
-    static int s_Next = 8;
+    /// <summary>Unity's built-in layers and the project's own (those the game names).</summary>
+    static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Character", 8 }, { "Treature", 9 }, { "OnlyDefault", 10 } };
 
     public int value;
     public static implicit operator int(LayerMask mask) => mask.value;
     public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
-    /// <summary>Built-in names keep Unity's numbers; any other name gets the next user layer (8, 9, ...).</summary>
-    public static int NameToLayer(string layerName)
-    {
-        if (string.IsNullOrEmpty(layerName)) return -1;
-        if (!s_Layers.TryGetValue(layerName, out int layer))
-        {
-            if (s_Next > 31) return -1;
-            s_Layers[layerName] = layer = s_Next++;
-        }
-        return layer;
-    }
+    /// <summary>-1 for a name that is not a layer of the project, as in Unity.</summary>
+    public static int NameToLayer(string layerName) => layerName != null && s_Layers.TryGetValue(layerName, out int layer) ? layer : -1;
+
+    /// <summary>The project's collision matrix: OnlyDefault meets only Default, every other pair meets.</summary>
+    internal static bool Collide(int a, int b) => a == s_Layers["OnlyDefault"] ? b == 0 : b != s_Layers["OnlyDefault"] || a == 0;
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's 2D physics, kept plain: a Rigidbody2D moves by its velocity each
 // step (no gravity, no push-back); colliders whose world bounds begin to overlap send
 // OnCollisionEnter2D (OnTriggerEnter2D when either is a trigger) to both sides when at least one
-// side has a Rigidbody2D, and the matching Exit message when they part.
+// side has a Rigidbody2D and their layers collide (LayerMask's matrix), and the matching Exit message when they part.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,7 +117,7 @@ public static class Physics2D
             {
                 var (a, ab, abounds) = colliders[i];
                 var (b, bb, bbounds) = colliders[j];
-                if (ab == null && bb == null || ab != null && ReferenceEquals(ab, bb) || !Overlap(a, abounds, b, bbounds)) continue;
+                if (ab == null && bb == null || ab != null && ReferenceEquals(ab, bb) || !LayerMask.Collide(a.m_GameObject.layer, b.m_GameObject.layer) || !Overlap(a, abounds, b, bbounds)) continue;
                 var key = (a.m_Id, b.m_Id);
                 now[key] = (a, b);
                 if (!s_Touching.ContainsKey(key)) began.Add((a, b));

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's device services: Application, Screen, Debug, PlayerPrefs (a JSON
 // file under Application.persistentDataPath), Handheld and their enums. What a phone would report
-// is a plain settable value with a phone's default; a URL or a vibration prints one line.
+// is a plain settable value with a phone's default, the network state this machine's; a URL or a
+// vibration prints one line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,13 @@ public enum SystemLanguage
 
 public static class Application
 {
-    public static NetworkReachability internetReachability { get; set; }
+    static NetworkReachability? s_Reachability;
+    /// <summary>This machine's network state, as a device reports its own, unless a test has set it.</summary>
+    public static NetworkReachability internetReachability
+    {
+        get => s_Reachability ?? (System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
+        set => s_Reachability = value;
+    }
     public static RuntimePlatform platform { get; set; }
     public static SystemLanguage systemLanguage { get; set; }
     public static string version { get; set; }
@@ -33,7 +40,7 @@ public static class Application
 
     internal static void ResetDefaults()
     {
-        internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        s_Reachability = null;
         platform = RuntimePlatform.Android;
         systemLanguage = SystemLanguage.English;
         version = "1.0.6";

@@ -245,6 +245,17 @@ internal static class AssetReader
         if (et != null && kind == JsonValueKind.Array)
             return Serial.MakeCollection(type, v.EnumerateArray().Select((e, i) => Read(e, et, ctx, name + "[" + i + "]")).ToList());
 
+        if (kind == JsonValueKind.String && typeof(Events.UnityEventBase).IsAssignableFrom(type) && ctx.owner != null)
+        {
+            // A persistent call: the public method of that name on the prefab root's component.
+            Transform root = ctx.owner.m_Transform;
+            while (root.m_Parent != null) root = root.m_Parent;
+            var target = root.m_GameObject.m_Components.FirstOrDefault(c => c.GetType().GetMethod(v.GetString()) != null);
+            if (target == null) throw new InvalidDataException(ctx.file + ": \"" + name + "\": no method \"" + v.GetString() + "\" on the prefab's root");
+            var e = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+            e.AddPersistentListener(target, v.GetString());
+            return e;
+        }
         if (typeof(Object).IsAssignableFrom(type) && !ctx.jsonUtility)
         {
             if (kind == JsonValueKind.String && v.GetString().StartsWith("./") && ctx.owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))

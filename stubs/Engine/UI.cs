@@ -94,7 +94,8 @@ namespace UnityEngine.UI
         public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
-    public class Toggle : Selectable
+    /// <summary>A pointer click flips isOn, as Unity's toggle does.</summary>
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
@@ -106,6 +107,7 @@ namespace UnityEngine.UI
             get => m_IsOn;
             set { if (m_IsOn == value) return; m_IsOn = value; m_OnValueChanged.Invoke(value); }
         }
+        public void OnPointerClick(PointerEventData eventData) { if (interactable) isOn = !isOn; }
     }
 
     public class InputField : Selectable

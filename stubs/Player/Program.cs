@@ -157,18 +157,27 @@ public static class Program
     }
 
     /// <summary>
-    /// "click Name": a pointer click on the level object of that name, as a tap on the screen.
+    /// "click Name": a pointer click on the object of that name (a pin, a window's toggle), as a tap
+    /// on the screen: the first object up its parents that has a click handler takes it.
     /// </summary>
     private static void Click(string name)
     {
         GameObject target = GameObject.Find(name);
         if (target == null)
         {
-            throw new ArgumentException("no level object named " + name);
+            throw new ArgumentException("no object named " + name);
         }
-        foreach (IPointerClickHandler handler in target.GetComponentsInParent<IPointerClickHandler>())
+        for (Transform t = target.transform; t != null; t = t.parent)
         {
-            handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            IPointerClickHandler[] handlers = t.gameObject.GetComponents<IPointerClickHandler>();
+            foreach (IPointerClickHandler handler in handlers)
+            {
+                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            }
+            if (handlers.Length > 0)
+            {
+                return;
+            }
         }
     }
 

@@ -1,24 +1,14 @@
 // Stand-in for the publisher's analytics SDKs (RenveVanHelper, DeltaDNAEventHelper,
-// MagicTavernHelper, AppsFlyerEventHelper). A plain stand-in: one printed line per event, none
-// after StopTracking (kept in PlayerPrefs, so it holds for this install).
+// MagicTavernHelper, AppsFlyerEventHelper). A plain stand-in: one printed line per event;
+// AppsFlyer's StopTracking stops that one SDK, which sends nothing else here.
 using System;
 using System.Globalization;
 using System.Linq;
-using UnityEngine;
 
 internal static class AnalyticsLog
 {
-    private const string KEY_STOPPED = "AnalyticsTrackingStopped";
-
-    public static bool Stopped
-    {
-        get { return PlayerPrefs.GetInt(KEY_STOPPED, 0) == 1; }
-        set { PlayerPrefs.SetInt(KEY_STOPPED, value ? 1 : 0); PlayerPrefs.Save(); }
-    }
-
     public static void Write(string tag, string eventName, params object[] args)
     {
-        if (Stopped) return;
         var parts = new[] { "[" + tag + "]", eventName }
             .Concat((args ?? new object[0]).Select(a => Convert.ToString(a, CultureInfo.InvariantCulture)));
         Console.WriteLine(string.Join(" ", parts));
@@ -73,6 +63,5 @@ public static class AppsFlyerEventHelper
     public static void StopTracking()
     {
         AnalyticsLog.Write("appsflyer", "stopTracking");
-        AnalyticsLog.Stopped = true;
     }
 }

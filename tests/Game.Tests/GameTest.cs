@@ -25,6 +25,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("REGION", "US");
         EngineHost.Reset();
         Scenes.Register();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         UIGamePlay.LevelStartType = EMTLevelStartType.None;
         GameManager.IsShowHint = false;
         GameSetting.GM_HintNoVideo = false;
