@@ -33,7 +33,7 @@ public class EnemyCommonUnit : MonoBehaviour
         if (collision.rigidbody != null && collision.rigidbody.gameObject.CompareTag("Player"))
         {
             // The hero ignores the attack while it holds the light sword.
-            collision.rigidbody.GetComponent<PlayerController>().SetFinishState(PlayerController.EFinishType.Lose, enemyAttack: true);
+            collision.rigidbody.GetComponent<PlayerController>().SetFinishState(PlayerController.EFinishType.Lose, true);
         }
     }
 }

@@ -12,7 +12,9 @@ public class GameManager : MonoBehaviour
 {
     /// <summary>
     /// One part of a level. The stage's targets are the ILevelTarget components under Root, plus
-    /// the hero; Point is where the hero starts (first stage) or runs to (later stages).
+    /// the hero; Point is where the hero starts (first stage) or runs to (later stages). The hero
+    /// stays locked while any active LevelTarget is left, so a later stage's Root stays inactive
+    /// until CheckLevelTarget sends the hero on to it.
     /// </summary>
     [Serializable]
     public class LevelStage
@@ -183,7 +185,8 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Called when a target may have changed. Once the hero and every target of the stage are
-    /// unlocked, the hero runs on to the next stage, or the level is won on the last one.
+    /// unlocked, the next stage's Root is shown and the hero runs on to its Point, or the level is
+    /// won on the last one.
     /// </summary>
     public void CheckLevelTarget()
     {
@@ -207,6 +210,10 @@ public class GameManager : MonoBehaviour
         if (NowLevelIndex < LevelTotalCount - 1)
         {
             NowLevelIndex++;
+            if (m_Stages[NowLevelIndex].Root != null)
+            {
+                m_Stages[NowLevelIndex].Root.gameObject.SetActive(true);
+            }
             if (player != null)
             {
                 player.MoveToPoint(m_Stages[NowLevelIndex].Point);

@@ -5,7 +5,7 @@ public class LevelGuidMT : MonoBehaviour
     void Start()
     {
         // The guide runs once per install. The flag is set on the first Start that finds a
-        // PlugUnit, before DoGuide ever runs.
+        // PlugUnitBase, before DoGuide ever runs.
         if (PlayerPrefs.GetInt("_NewGuide_", 0) == 1)
             return;
 

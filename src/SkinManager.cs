@@ -38,7 +38,7 @@ public class SkinManager
     /// </summary>
     public int SkinConfigProgress
     {
-        get { return 35; }
+        get { return SkinSetting.Instance.SkinConfigProgress; }
     }
 
     /// <summary>

@@ -10,6 +10,8 @@ public class SkinSetting : ScriptableObject
     private static SkinSetting _Instance;
 
     public SkinConfig[] Skins;
+    // Progress one win adds toward the skin being earned; 0 turns the progress off.
+    public int SkinConfigProgress;
 
     public static SkinSetting Instance
     {

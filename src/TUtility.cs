@@ -20,6 +20,6 @@ public static class TUtility
     public static bool CheckDeadObjectSpeed(Vector2 self, Vector2 other, Vector2 relative)
     {
         const float speed = 3f;
-        return other.y < -speed && relative.x * relative.x + relative.y * relative.y > speed * speed;
+        return other.y < -speed && relative.magnitude > speed;
     }
 }
