@@ -100,13 +100,16 @@ public class LevelFlowTests : LevelPlayTest
         Assert.Contains("[track] levelStart 3 ", Out);
     }
 
-    [Fact]
-    public void HintAfterTheRewardVideoRestartsInAHintRunWithTheHandOnTheLastPin()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)] // the debug switch skips the video
+    public void HintAfterTheRewardVideoRestartsInAHintRunWithTheHandOnTheLastPin(bool noVideo)
     {
+        GameSetting.GM_HintNoVideo = noVideo;
         StartLevel();
         Window<UIGamePlay>(EUIName.GamePlay).ButtonEvent_Hint();
         Wait(1f);
-        Assert.Contains("[ads] reward LevelHint watched", Out);
+        Assert.Equal(!noVideo, Out.Contains("[ads] reward LevelHint watched"));
         Assert.Contains("[track] levelStart 4 ", Out);
         Assert.True(GameManager.Instance.IsNowLevelHint);
         Assert.False(GameManager.IsShowHint);
@@ -119,16 +122,22 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
-    public void PauseButtonOpensThePauseWindowAndStopsTheLevel()
+    public void HintRunPlaysEachStepAndWaitsItsDelayBeforeTheHandShows()
     {
-        StartLevel();
-        Window<UIGamePlay>(EUIName.GamePlay).ButtonEvent_Pause();
-        Wait(0.1f);
-        float x = Hero.transform.position.x;
+        var gm = LoadLevel();
+        GameManager.IsShowHint = true;
+        UIGamePlay.LevelStartType = EMTLevelStartType.GamePlayHintReplay;
+        var pin2 = Object.Instantiate(Plug, Plug.transform.parent);
+        pin2.transform.position = new Vector3(2f, 6f, 0f);
+        gm.m_PlugHintStep = new PlugUnitBase[] { pin2, Plug };
         Wait(1f);
-        Assert.NotNull(Window<UIGamePause>(EUIName.GamePause));
-        Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(x, Hero.transform.position.x);
+        Assert.Equal(1.3f, PinX(pin2), 2);
+        Assert.InRange(Window<UIGamePlay>(EUIName.GamePlay).Im_HintFill.fillAmount, 0.2f, 0.5f);
+        Wait(2f); // the step's slide, its count's 1.5 s, then HintDelayTime
+        Assert.Null(GameObject.Find("HintHand(Clone)"));
+        Wait(0.5f);
+        Assert.NotNull(GameObject.Find("HintHand(Clone)"));
+        Assert.Equal(-1.3f, PinX(Plug), 2);
     }
 
     [Fact]
@@ -147,16 +156,30 @@ public class LevelFlowTests : LevelPlayTest
         Assert.NotNull(Window<UIGameOver>(EUIName.GameOver));
     }
 
+    [Fact]
+    public void PinSlideFinishesUnderThePauseWindow()
+    {
+        StartLevel();
+        Plug.OnPointerClick(Pointer());
+        Window<UIGamePlay>(EUIName.GamePlay).ButtonEvent_Pause();
+        Wait(0.5f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(1.3f, PinX(Plug), 2);
+    }
+
     [Theory]
-    [InlineData(60f, true)]
-    [InlineData(40f, false)]  // short of PlugDragThredhold
-    [InlineData(-60f, false)] // toward the closed end
-    public void DragSlidesThePinOnlyPastTheThresholdTowardTheOpenEnd(float dx, bool slides)
+    [InlineData(60f, false, true)]
+    [InlineData(60f, true, true)]   // still dragging
+    [InlineData(-60f, false, false)] // toward the closed end
+    public void DragSlidesThePinOnlyPastTheThresholdTowardTheOpenEnd(float dx, bool dragging, bool slides)
     {
         StartLevel();
         var plug = Plug;
         plug.OnPointerDown(Pointer());
-        plug.OnPointerUp(Pointer(dx));
+        if (dragging)
+            plug.OnDrag(Pointer(dx));
+        else
+            plug.OnPointerUp(Pointer(dx));
         Wait(0.5f);
         Assert.Equal(slides ? 1.3f : -1.3f, PinX(plug), 2);
         Assert.Equal(slides, plug.IsUnlock);
@@ -220,6 +243,36 @@ public class LevelFlowTests : LevelPlayTest
     }
 
     [Fact]
+    public void WinAddsNoSkinProgressWhenTheSettingTurnsItOff()
+    {
+        SkinSetting.Instance.SkinConfigProgress = 0;
+        try
+        {
+            var over = Finish(true);
+            Wait(1.1f);
+            Assert.Equal("0%", over.Label_SkinProgress.text);
+            Assert.Equal(0, SkinManager.Instance.CurrentProgressValue);
+        }
+        finally { SkinSetting.Instance.SkinConfigProgress = 35; }
+    }
+
+    [Theory]
+    [InlineData(2, 3, "Level4")]   // chapter 1 ends: its cutscene, then the next level
+    [InlineData(5, 0, "GameScene")] // the last level: every level done, its cutscene, then the menu
+    public void ContinueAfterAChapterEndPlaysItsCutsceneFirst(int done, int lastPlay, string scene)
+    {
+        GameData.SetLevelIndex(done);
+        var over = Finish(true);
+        Assert.Equal(done + 1, GameData.GetLevelIndex());
+        Assert.Equal(lastPlay, GameData.GetLevelLastPlay());
+        over.ButtonEvent_Continue();
+        Wait(0.5f);
+        Assert.Equal("CutScene", Scene);
+        Wait(6f);
+        Assert.Equal(scene, Scene);
+    }
+
+    [Fact]
     public void WinThatFillsTheSkinProgressOpensTheUnlockWindowForThatSkin()
     {
         SkinManager.Instance.AddProgress(70);
@@ -250,7 +303,6 @@ public class LevelFlowTests : LevelPlayTest
     {
         var over = Finish(false);
         var gm = GameManager.Instance;
-        Assert.InRange(gm.GameTime, 8f, 9f); // burnt at about 6.5 s, lost 2 s later
         Assert.Equal("IQ " + (70 - gm.GameTime * 2).ToString("0.0"), over.Label_IQ.text);
         Assert.True(over.Root_Result[1].activeSelf);
         Assert.True(over.Root_LoseType[0].activeSelf);

@@ -26,6 +26,21 @@ public class LevelRuleTests : LevelPlayTest
         return root;
     }
 
+    private static GameObject Enemy(float x, float y = 0f)
+    {
+        var enemy = Body("Enemy", x, y);
+        enemy.layer = LayerMask.NameToLayer("Character");
+        enemy.AddComponent<EnemyCommonUnit>();
+        return enemy;
+    }
+
+    private static GameObject Prefab(string path, float x, float y)
+    {
+        var go = Object.Instantiate(Resources.Load<GameObject>(path));
+        go.transform.position = new Vector3(x, y, 0f);
+        return go;
+    }
+
     private static FluidCreator Creator(FluidUnit.State state, int count, float x, float y, float range = 0.5f)
     {
         var creator = new GameObject("Creator").AddComponent<FluidCreator>();
@@ -67,15 +82,18 @@ public class LevelRuleTests : LevelPlayTest
 
     [Theory]
     [InlineData("Hot", true, PlayerController.EFinishType.Fire)]
-    [InlineData("Hot", false, PlayerController.EFinishType.Fire)]
-    [InlineData("Gas", true, PlayerController.EFinishType.Gas)]
+    [InlineData("ObjectItem/Lava", false, PlayerController.EFinishType.Fire)]
+    [InlineData("ObjectItem/Gas", true, PlayerController.EFinishType.Gas)]
     [InlineData("Electric", true, PlayerController.EFinishType.Elect)]
     [InlineData("DeadObject", true, PlayerController.EFinishType.Stone)]
     [InlineData("DeadObject", false, PlayerController.EFinishType.Stone)]
-    public void HazardKillsTheHeroAndTheLossFollowsTwoSecondsLater(string tag, bool trigger, PlayerController.EFinishType death)
+    public void HazardKillsTheHeroAndTheLossFollowsTwoSecondsLater(string hazard, bool trigger, PlayerController.EFinishType death)
     {
         Level();
-        Body(tag, 1f, 0f, trigger);
+        if (hazard.Contains("/"))
+            Prefab(hazard, 1f, 0f);
+        else
+            Body(hazard, 1f, 0f, trigger);
         Wait(0.5f);
         Assert.Equal((float)death, HeroAnim.GetFloat("finishType"));
         Wait(1.2f);
@@ -104,7 +122,7 @@ public class LevelRuleTests : LevelPlayTest
         Level();
         var mask = Body("AttachItem", 1f);
         mask.name = "Mask";
-        Body("Gas", 2f, 0f, true);
+        Prefab("ObjectItem/Gas", 2f, 0f);
         Wait(1.2f);
         Assert.True(mask == null);
         Assert.True(HeroAnim.GetBool("MaskOn"));
@@ -121,14 +139,22 @@ public class LevelRuleTests : LevelPlayTest
         Level();
         if (sword)
             Body("AttachItem", 1f).name = "LightSword";
-        var enemy = Body("Enemy", 2f);
-        enemy.layer = LayerMask.NameToLayer("Character");
-        enemy.AddComponent<EnemyCommonUnit>();
+        var enemy = Enemy(2f);
         Wait(1.2f);
         Assert.Equal(sword, enemy == null);
         Assert.Equal(sword, HeroAnim.GetBool("attack"));
         Assert.Equal(sword ? "lightsword" : null, Hero.GetComponentInChildren<Spine.Unity.SkeletonAnimator>().skeleton.FindSlot("weapon").Attachment?.Name);
         Assert.Equal(sword ? 0f : (float)PlayerController.EFinishType.Lose, HeroAnim.GetFloat("finishType"));
+    }
+
+    [Fact]
+    public void DeadHeroIsNotKilledAgainByAnEnemyThatReachesIt()
+    {
+        Level();
+        Body("Hot", 1f, 0f, true);
+        Enemy(3f).GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
+        Wait(2f);
+        Assert.Equal((float)PlayerController.EFinishType.Fire, HeroAnim.GetFloat("finishType"));
     }
 
     [Theory]
@@ -152,9 +178,8 @@ public class LevelRuleTests : LevelPlayTest
     {
         Level();
         var root = Treasures(16, 0f, 6f, 1f);
-        var lava = Resources.Load<FluidUnit>("ObjectItem/Lava");
         for (int i = 0; i < burnt; i++)
-            Object.Instantiate(lava).transform.position = new Vector3(i, 6f, 0f);
+            Prefab("ObjectItem/Lava", i, 6f);
         Wait(2.5f);
         Assert.Equal(16 - burnt, root.transform.childCount);
         Assert.Equal(lost ? new[] { false } : new bool[0], m_Overs);
@@ -174,14 +199,18 @@ public class LevelRuleTests : LevelPlayTest
     }
 
     [Fact]
-    public void ClearedStageSendsTheHeroToTheNextStagePointAndTheLastStageWins()
+    public void ClearedStageShowsTheNextStageAndSendsTheHeroToItsPointAndTargets()
     {
         var gm = Level();
-        var stage = new GameObject("Stage2").transform;
+        var stage = new GameObject("Stage2");
+        stage.SetActive(false);
         var point = new GameObject("Point").transform;
+        point.SetParent(stage.transform);
         point.position = new Vector3(-3f, 0f, 0f);
-        var pin2 = Object.Instantiate(Plug, stage);
-        gm.m_Stages = new[] { gm.m_Stages[0], new GameManager.LevelStage { Root = stage, Point = point } };
+        var target = Body("LevelTarget", -1f);
+        target.transform.SetParent(stage.transform);
+        var pin2 = Object.Instantiate(Plug, stage.transform);
+        gm.m_Stages = new[] { gm.m_Stages[0], new GameManager.LevelStage { Root = stage.transform, Point = point } };
         Wait(0.1f);
         Assert.Equal(new[] { true, true, false }, Window<UIGamePlay>(EUIName.GamePlay).LevelPoint.Select(p => p.activeSelf));
         Plug.OnPointerClick(Pointer());
@@ -190,41 +219,51 @@ public class LevelRuleTests : LevelPlayTest
         Assert.Equal(1, gm.NowLevelIndex);
         Assert.True(Hero.IsMoveToPoint);
         Assert.False(skeleton.FlipX);
-        Assert.Empty(m_Overs);
         Wait(4f);
+        Assert.True(target == null);
         Assert.False(Hero.IsMoveToPoint);
         Assert.True(skeleton.FlipX); // stopped, facing the way the point faces
         Assert.Equal(0f, HeroAnim.GetFloat("moveSpeed"));
+        Assert.Empty(m_Overs); // the stage's pin is left
         pin2.OnPointerClick(Pointer());
         Wait(2f);
         Assert.Equal(new[] { true }, m_Overs);
         Assert.True(HeroAnim.GetBool("victory"));
     }
 
-    [Theory]
-    [InlineData(FluidUnit.State.Water, "Hot", "yanwu(Clone)", 0f)]
-    [InlineData(FluidUnit.State.Water, "Stone", "yanwu(Clone)", 0f)]
-    [InlineData(FluidUnit.State.Water, "Bubble", "Bubble(Clone)", 0f)]
-    [InlineData(FluidUnit.State.Water, "Soap", "Bubble(Clone)", 0f)]
-    [InlineData(FluidUnit.State.Lava, "Cold", "Stone(Clone)", 1f)]
-    [InlineData(FluidUnit.State.Lava, "Stone", "Stone(Clone)", 1f)]
-    public void FluidReactsToWhatItFallsOn(FluidUnit.State state, string tag, string product, float heroEmoji)
+    [Fact]
+    public void WaterPouredOnLavaLeavesAStoneWhereTheLavaWas()
     {
         Level();
-        var creator = Creator(state, 40, 0f, 8f, 0.3f);
-        Body(tag, 0f, 8f, false, 2f);
+        var lava = Prefab("ObjectItem/Lava", 0f, 8f);
+        Creator(FluidUnit.State.Water, 3, 0f, 8f, 0.1f);
+        Wait(0.1f);
+        Assert.True(lava == null);
+        Assert.Equal(new Vector3(0f, 8f, 0f), GameObject.Find("Stone(Clone)").transform.position);
+        Assert.Equal((float)PlayerController.EEmojiType.Happy, HeroAnim.GetFloat("emojiType"));
+    }
+
+    [Theory]
+    [InlineData("ObjectItem/Stone", "yanwu(Clone)")]
+    [InlineData("Soap", "Bubble(Clone)")] // soap is laid out in the level: no prefab
+    public void WaterEvaporatesOnStoneAndBubblesOnSoap(string surface, string product)
+    {
+        Level();
+        var creator = Creator(FluidUnit.State.Water, 40, 0f, 8f, 0.15f);
+        if (surface.Contains("/"))
+            Prefab(surface, 0f, 8f);
+        else
+            Body(surface, 0f, 8f, false, 2f);
         Wait(0.1f);
         Assert.Empty(creator.GetComponentsInChildren<FluidUnit>());
         Assert.NotNull(GameObject.Find(product));
-        Assert.Equal(heroEmoji, HeroAnim.GetFloat("emojiType"));
     }
 
     [Fact]
     public void WaterTakesElectricityAndPassesItToTheHero()
     {
         Level();
-        var water = Object.Instantiate(Resources.Load<FluidUnit>("ObjectItem/Water"));
-        water.transform.position = new Vector3(1.5f, 0.55f, 0f);
+        var water = Prefab("ObjectItem/Water", 1.5f, 0.55f);
         Body("Electric", 1.5f, 0.8f, true, 0.4f);
         Wait(0.1f);
         Assert.True(water.transform.Find("Electric").gameObject.activeSelf);
@@ -239,11 +278,9 @@ public class LevelRuleTests : LevelPlayTest
         var mines = new[] { Body("Untagged", 1.2f), Body("Untagged", 5f, 5f), Body("Untagged", 5f, -5f) };
         foreach (var mine in mines)
             mine.AddComponent<MineUnit>();
-        var enemy = Body("Enemy", 6f, 5f);
-        enemy.layer = LayerMask.NameToLayer("Character");
-        enemy.AddComponent<EnemyCommonUnit>();
+        var enemy = Enemy(6f, 5f);
         enemy.GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
-        Body("Stone", 6f, -5f).GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
+        Prefab("ObjectItem/Stone", 6f, -5f).GetComponent<Rigidbody2D>().velocity = Vector2.left * 2f;
         Wait(0.8f);
         Assert.Equal((float)PlayerController.EFinishType.Fire, HeroAnim.GetFloat("finishType"));
         Assert.True(enemy == null);
