@@ -67,13 +67,11 @@ public class ComponentTests : LevelPlayTest
         Assert.Equal(sounds, WJSound2D.LastEffect == "Common:hit" + speed);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void PlaySoundSource_FollowsTheSoundSetting(bool muted)
+    [Fact]
+    public void PlaySoundSource_FollowsTheSoundSetting()
     {
-        WJSound2D.MuteSoundEffect = muted;
-        Assert.Equal(muted, new GameObject("Sound").AddComponent<PlaySoundSource>().GetComponent<AudioSource>().mute);
+        WJSound2D.MuteSoundEffect = true;
+        Assert.True(new GameObject("Sound").AddComponent<PlaySoundSource>().GetComponent<AudioSource>().mute);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -20,24 +21,27 @@ public class ConsentTests : GameTest
         CutScenesManager.SetCutScenesPlayed(CutScenesManager.ECutScenesType.Opening);
         Launch(4, "DE");
         UIGDPR gdpr = Window<UIGDPR>(EUIName.GDPR);
-        Assert.True(gdpr.Root_Page[0].activeSelf && GameData.GetGDPR_EUUser() && GameData.GetGDPR_Verify());
-        Assert.Equal(0, Time.timeScale);
         gdpr.ButtonEvent_Next(0);
         gdpr.ButtonEvent_Next(1);
-        Assert.True(gdpr.Root_Page[2].activeSelf && gdpr.Btn_Switch_Ads[1].activeSelf);
-        gdpr.Toggle_Ads.isOn = false;
-        gdpr.OnToggle_Ads(false);
+        Assert.True(gdpr.Root_Page[2].activeSelf);
+        gdpr.Toggle_Ads.OnPointerClick(new PointerEventData(null));
         gdpr.ButtonEvent_Accept(2);
-        Assert.True(gdpr.Root_Page[3].activeSelf && gdpr.Btn_Switch_Ads[0].activeSelf);
+        Assert.True(gdpr.Root_Page[3].activeSelf);
         gdpr.ButtonEvent_Next(3);
-        Assert.Null(Window<UIGDPR>(EUIName.GDPR));
         Assert.False(GameData.GetGDPR_ADS());
-        Assert.True(GameData.GetGDPR_Analytics());
-        Assert.Contains("[track] gdpr 1", Output.ToString());
-        Assert.Contains("[ads] consent off", Output.ToString());
-        Assert.Equal(1, Time.timeScale);
         Wait(3);
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EULaunch_DialogOnlyTheFirstTime()
+    {
+        CutScenesManager.SetCutScenesPlayed(CutScenesManager.ECutScenesType.Opening);
+        Launch(4, "DE");
+        Window<UIGDPR>(EUIName.GDPR).ButtonEvent_Accept(0);
+        EngineHost.Reset();
+        Launch(4, "DE");
+        Assert.NotNull(Window<UIMainMenu>(EUIName.MainMenu));
     }
 
     [Theory]
@@ -45,18 +49,22 @@ public class ConsentTests : GameTest
     [InlineData(true, false, 1)]
     [InlineData(false, true, 2)]
     [InlineData(true, true, 3)]
-    public void Close_TracksChoiceCode_AnalyticsOffStopsTracking(bool analytics, bool ads, int code)
+    public void OpenStopsTime_CloseTracksChoiceCode_AnalyticsOffStopsTracking(bool analytics, bool ads, int code)
     {
         LaunchEUToMenu().ButtonEvent_Privacy();
         UIGDPR gdpr = Window<UIGDPR>(EUIName.GDPR);
         Assert.True(gdpr.Root_Page[2].activeSelf);
+        Assert.Equal(0, Time.timeScale);
         gdpr.OnToggle_Analytics(analytics);
         gdpr.OnToggle_Ads(ads);
+        Assert.True(gdpr.Btn_Switch_Analytics[analytics ? 1 : 0].activeSelf && gdpr.Btn_Switch_Ads[ads ? 1 : 0].activeSelf);
         gdpr.ButtonEvent_Next(3);
+        Assert.Equal(1, Time.timeScale);
         Assert.Contains("[track] gdpr " + code, Output.ToString());
         Assert.Equal(!analytics, Output.ToString().Contains("[appsflyer] stopTracking"));
         Assert.Equal(ads, GameData.GetGDPR_ADS());
         Assert.Equal(analytics, GameData.GetGDPR_Analytics());
+        Assert.Contains("[ads] consent " + (ads ? "on" : "off"), Output.ToString());
     }
 
     [Fact]

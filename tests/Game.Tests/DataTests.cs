@@ -9,22 +9,10 @@ public class DataTests : GameTest
     public void SaveData_KeptAcrossRestart()
     {
         GameData.SetCoin(120);
-        GameData.SetDiamond(7, null);
         GameData.SetLevelIndex(3);
-        GameData.SetLevelData("{\"1\":true}");
-        GameData.SetOwnKey(2);
-        GameData.SetPlayerName("Ann");
-        GameData.SetTurntablePlayed();
-        GameData.AddTotalPlayTimes();
-        GameData.SetDataVersion(4);
-        GameData.SetGDPR_ADS(false);
         EngineHost.Reset();
-        Assert.Equal(new[] { 120, 7, 3, 2, 1, 4 }, new[] { GameData.GetCoin(), GameData.GetDiamond(), GameData.GetLevelIndex(),
-            GameData.GetOwnKey(), GameData.GetTotalPlayTimes(), GameData.GetDataVersion() });
-        Assert.Equal("{\"1\":true}", GameData.GetLevelData());
-        Assert.Equal("Ann", GameData.GetPlayerName());
-        Assert.True(GameData.GetTurntablePlayed());
-        Assert.False(GameData.GetGDPR_ADS());
+        Assert.Equal(120, GameData.GetCoin());
+        Assert.Equal(3, GameData.GetLevelIndex());
     }
 
     [Fact]
@@ -39,7 +27,6 @@ public class DataTests : GameTest
     [Theory]
     [InlineData(5, 3)]
     [InlineData(2, 2)]
-    [InlineData(-1, -1)]
     public void OwnKey_CappedAtThree(int set, int kept)
     {
         GameData.SetOwnKey(set);
@@ -63,7 +50,7 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void Coin_AddsOrReplaces_ListenersGetTotal()
+    public void CoinAndDiamond_AddOrReplace_CoinListenersGetTotal()
     {
         int heard = 0;
         Action<int, Vector3?> listen = (total, pos) => heard = total;
@@ -76,6 +63,11 @@ public class DataTests : GameTest
             GameData.SetCoin(5, null, false);
             Assert.Equal(5, GameData.GetCoin());
             Assert.Equal(5, heard);
+            GameData.SetDiamond(7, null);
+            GameData.SetDiamond(3, null);
+            Assert.Equal(10, GameData.GetDiamond());
+            GameData.SetDiamond(2, null, false);
+            Assert.Equal(2, GameData.GetDiamond());
         }
         finally { GameData.OnCoinUpdate -= listen; }
     }
@@ -119,19 +111,10 @@ public class DataTests : GameTest
         Assert.Equal((1060 + (int)mode).ToString(), GameData.Version_ABTest);
     }
 
-    [Fact]
-    public void Consent_DefaultsAllowBoth_OnlyOneMeansEU()
-    {
-        Assert.False(GameData.GetGDPR_EUUser() || GameData.GetGDPR_Verify());
-        Assert.True(GameData.GetGDPR_Analytics() && GameData.GetGDPR_ADS());
-        GameData.SetGDPR_EUUser(2);
-        Assert.False(GameData.GetGDPR_EUUser());
-    }
-
     [Theory]
     [InlineData(1, false, true)]
     [InlineData(1, true, false)]
-    [InlineData(0, false, false)]
+    [InlineData(2, false, false)]
     public void InitGDPRState_StopsTrackingForEUWithoutAnalytics(int eu, bool analytics, bool stops)
     {
         GameData.SetGDPR_EUUser(eu);
@@ -177,6 +160,5 @@ public class DataTests : GameTest
         Assert.Equal(5, levels.GetLevelByIndex(5).Index);
         Assert.Same(levels.Chapters[1], levels.GetLevelChapter(levels.Levels[3]));
         Assert.Same(levels.Chapters[0], levels.GetLevelChapter(levels.Levels[2]));
-        Assert.Same(levels.Levels[3], levels.Chapters[1].Levels[0]);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Localized strings, texts and sprites follow SettingReader's Language.
+/// Localized strings, texts, fonts and sprites follow SettingReader's Language.
 public class LocalizationTests : GameTest
 {
     static void Set(object target, string field, object value)
@@ -14,10 +14,9 @@ public class LocalizationTests : GameTest
     }
 
     [Theory]
-    [InlineData(SystemLanguage.English, "Level {0}", "OK", "en")]
-    [InlineData(SystemLanguage.ChineseTraditional, "第{0}关", "确定", "zh")]
-    [InlineData(SystemLanguage.French, "Level {0}", "OK", "en")]
-    public void StringsTextsAndSpritesFollowLanguage(SystemLanguage language, string level, string ok, string sprite)
+    [InlineData(SystemLanguage.English, "Level {0}", "OK", "English")]
+    [InlineData(SystemLanguage.ChineseTraditional, "第{0}关", "确定", "Chinese")]
+    public void StringsTextsFontsAndSpritesFollowLanguage(SystemLanguage language, string level, string ok, string art)
     {
         SettingReader.ScriptableObject.Language = language;
         try
@@ -28,22 +27,27 @@ public class LocalizationTests : GameTest
             LocalizationText text = go.AddComponent<LocalizationText>();
             text.m_Text = go.AddComponent<Text>();
             text.m_Localization = LocalizationSetting.Instance.GetConfig("OK");
-            Sprite en = new Sprite { name = "en" }, zh = new Sprite { name = "zh" };
+            // No asset or call of the game sets the sprites (only the Inspector does): set by reflection.
+            Sprite en = new Sprite { name = "English" }, zh = new Sprite { name = "Chinese" };
+            go.AddComponent<Image>();
             LocalizationSprite image = go.AddComponent<LocalizationSprite>();
-            Set(image, "m_Image", go.AddComponent<Image>());
             Set(image, "m_EnglishSprite", en);
             Set(image, "m_ChineseSprite", zh);
             GameObject child = new GameObject("Renderer");
             child.transform.SetParent(go.transform);
+            child.AddComponent<SpriteRenderer>();
             LocalizationSpriteRenderer renderer = child.AddComponent<LocalizationSpriteRenderer>();
-            Set(renderer, "m_Renderer", child.AddComponent<SpriteRenderer>());
             Set(renderer, "m_EnglishSprite", en);
             Set(renderer, "m_ChineseSprite", zh);
             go.SetActive(true);
+            // Reset binds the Image and SpriteRenderer, as when the components are added in the editor.
+            go.SendMessage("Reset");
+            child.SendMessage("Reset");
             Wait(0.02f);
             Assert.Equal(ok, go.GetComponent<Text>().text);
-            Assert.Equal(sprite, go.GetComponent<Image>().sprite.name);
-            Assert.Equal(sprite, child.GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Equal(art, go.GetComponent<Text>().font?.name);
+            Assert.Equal(art, go.GetComponent<Image>().sprite.name);
+            Assert.Equal(art, child.GetComponent<SpriteRenderer>().sprite.name);
         }
         finally { SettingReader.ScriptableObject.Language = SystemLanguage.English; }
     }

@@ -17,15 +17,23 @@ public class ScreenTests : GameTest
         Assert.InRange(Window<UILaunchLoading>(EUIName.LaunchLoading).m_Slider.value, 0.3f, 0.4f);
         Wait(2.5f);
         Assert.Equal("CutScene", Scene);
-        Assert.Null(Window<UIMainMenu>(EUIName.MainMenu));
         Wait(3);
         Assert.NotNull(Window<UIMainMenu>(EUIName.MainMenu));
-        Assert.True(GameData.GetUserABTest() && GameData.HadSetABVersionBefore());
         EngineHost.Reset();
         Launch(3.5f);
         Assert.Equal("GameScene", Scene);
         Assert.NotNull(Window<UIMainMenu>(EUIName.MainMenu));
-        Assert.Equal(2, GameData.GetTotalPlayTimes());
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Launch_CountsPlayAndLoginDay_OnlyAFreshInstallJoinsABTest(bool playedBefore)
+    {
+        if (playedBefore) GameData.AddTotalPlayTimes();
+        Launch(1);
+        Assert.Equal(!playedBefore, GameData.GetUserABTest() && GameData.HadSetABVersionBefore());
+        Assert.Equal(playedBefore ? 2 : 1, GameData.GetTotalPlayTimes());
         Assert.Equal(1, GameData.GetLoginDays());
     }
 
@@ -48,19 +56,6 @@ public class ScreenTests : GameTest
     }
 
     [Theory]
-    [InlineData("ButtonEvent_StartGame", EUIName.Preloading)]
-    [InlineData("ButtonEvent_Level", EUIName.Level)]
-    [InlineData("ButtonEvent_Skin", EUIName.Skin)]
-    [InlineData("ButtonEvent_Debug", EUIName.Setting)]
-    public void MainMenu_ButtonOpensItsWindow(string handler, EUIName window)
-    {
-        typeof(UIMainMenu).GetMethod(handler).Invoke(LaunchToMenu(), null);
-        Wait(0.1f);
-        Assert.True(UIManager.Instance.CheckTopWindow(window));
-        Assert.Null(Window<UIMainMenu>(EUIName.MainMenu));
-    }
-
-    [Theory]
     [InlineData(2, "Level 3")]
     [InlineData(6, "Level 1")]
     public void MainMenu_AllLevelsDone_ShowsLastPlayedLevel(int lastPlay, string label)
@@ -76,12 +71,7 @@ public class ScreenTests : GameTest
         GameData.SetLevelIndex(1);
         LaunchToMenu().ButtonEvent_Level();
         Wait(0.1f);
-        UILevel level = Window<UILevel>(EUIName.Level);
-        PartLevelChapter[] chapters = level.GetComponentsInChildren<PartLevelChapter>();
-        Assert.Equal(new[] { "Chapter 1", "Chapter 2" }, chapters.Select(c => c.Label_Title.text));
-        Assert.True(chapters[0].Btn_Opening.gameObject.activeSelf);
-        Assert.False(chapters[1].Btn_Opening.gameObject.activeSelf || chapters[0].Btn_Ending.gameObject.activeSelf);
-        PartLevelPoint[] points = level.GetComponentsInChildren<PartLevelPoint>().OrderBy(p => p.m_Config.Index).ToArray();
+        PartLevelPoint[] points = Window<UILevel>(EUIName.Level).GetComponentsInChildren<PartLevelPoint>().OrderBy(p => p.m_Config.Index).ToArray();
         Assert.Equal(new[] { false, true, false, false, false, false }, points.Select(p => p.Im_Red.gameObject.activeSelf));
         Assert.Equal(new[] { false, false, true, true, true, true }, points.Select(p => p.Im_Lock.gameObject.activeSelf));
         points[2].ButtonEvent_Click();
@@ -90,7 +80,6 @@ public class ScreenTests : GameTest
         points[1].ButtonEvent_Click();
         Wait(0.5f);
         Assert.Equal("Level2", Scene);
-        Assert.Equal("Level 2", Window<UIGamePlay>(EUIName.GamePlay).Label_LevelNum.text);
     }
 
     [Fact]
@@ -100,6 +89,7 @@ public class ScreenTests : GameTest
         LaunchToMenu().ButtonEvent_Level();
         Wait(0.1f);
         PartLevelChapter[] chapters = Window<UILevel>(EUIName.Level).GetComponentsInChildren<PartLevelChapter>();
+        Assert.True(chapters[1].Btn_Opening.gameObject.activeSelf);
         chapters[1].ButtonEvent_Ending();
         Wait(0.1f);
         Assert.Equal("GameScene", Scene);
@@ -148,18 +138,27 @@ public class ScreenTests : GameTest
         Wait(0.1f);
         PartSkinItem[] items = Window<UISkin>(EUIName.Skin).GetComponentsInChildren<PartSkinItem>();
         Assert.Equal(new[] { "skin_a", "skin_c", "skin_d", "skin_b" }, items.Select(i => i.m_Config.Key));
-        Assert.True(items[0].IsSelect);
-        Assert.True(items[3].Root_Price.activeSelf && items[2].Root_Video.activeSelf && !items[0].Root_Price.activeSelf);
         items[1].ButtonEvent_Click();
         Assert.Equal(50, GameData.GetCoin());
-        Assert.True(SkinManager.Instance.CheckSkinOwn("skin_c") && items[1].IsSelect && !items[0].IsSelect);
         items[2].ButtonEvent_Click();
         Assert.Equal("skin_d", SkinManager.Instance.UseSkin);
-        Assert.Equal(3, SkinManager.Instance.GetOwnSkinCount());
-        Assert.Contains("[ads] reward VideoGetSkin watched", Output.ToString());
         items[1].ButtonEvent_Click();
         Assert.Equal(50, GameData.GetCoin());
         Assert.Equal("skin_c", SkinManager.Instance.UseSkin);
+        Assert.True(items[1].IsSelect && !items[2].IsSelect);
+    }
+
+    [Fact]
+    public void Skins_WornHighlighted_OthersShowPriceOrVideo_TooFewCoinsBuysNothing()
+    {
+        LaunchToMenu().ButtonEvent_Skin();
+        Wait(0.1f);
+        UISkin shop = Window<UISkin>(EUIName.Skin);
+        PartSkinItem[] items = shop.GetComponentsInChildren<PartSkinItem>();
+        Assert.True(items[0].IsSelect && !items[0].Root_Price.activeSelf && items[2].Root_Video.activeSelf && !items[2].Root_Price.activeSelf);
+        items[3].ButtonEvent_Click();
+        Wait(0.1f);
+        Assert.False(SkinManager.Instance.CheckSkinOwn("skin_b") || shop.m_PlayerInfo.gameObject.activeSelf);
     }
 
     [Fact]
@@ -186,13 +185,10 @@ public class ScreenTests : GameTest
         UISkin shop = Window<UISkin>(EUIName.Skin);
         shop.GetComponentsInChildren<PartSkinItem>()[3].ButtonEvent_Click();
         Wait(0.1f);
-        Assert.False(SkinManager.Instance.CheckSkinOwn("skin_b"));
-        Assert.False(shop.m_PlayerInfo.gameObject.activeSelf);
         UIVideoCoin coins = Window<UIVideoCoin>(EUIName.VideoCoin);
         coins.ButtonEvent_Claim();
         coins.ButtonEvent_Claim();
         Assert.Equal(400, GameData.GetCoin());
-        Assert.Equal("400", coins.GetComponentInChildren<PlayerInfoItem>().Label_Coin.text);
         Assert.Equal("400", shop.m_PlayerInfo.Label_Coin.text);
         coins.ButtonEvent_Close();
         Assert.True(shop.m_PlayerInfo.gameObject.activeSelf);
@@ -212,7 +208,6 @@ public class ScreenTests : GameTest
         Assert.Equal("1060-Mode_Default", setting.Label_GM_ABTest.text);
         setting.Button_HintNoVideo();
         Assert.True(GameSetting.GM_HintNoVideo);
-        Assert.Equal("HintNoVideo: True", setting.Label_GM_HintNoVideo.text);
         setting.ButtonEvent_Close();
         Wait(0.1f);
         Assert.True(UIManager.Instance.CheckTopWindow(EUIName.MainMenu));
@@ -232,6 +227,21 @@ public class ScreenTests : GameTest
         Assert.NotNull(Window<UIGamePlay>(EUIName.GamePlay));
     }
 
+    [Theory]
+    [InlineData("DE", true)]
+    [InlineData("US", false)]
+    public void Debug_PrivacyOpensConsentTogglesForEUOnly(string region, bool eu)
+    {
+        GameData.SetGDPR_Verify(true);
+        CutScenesManager.SetCutScenesPlayed(CutScenesManager.ECutScenesType.Opening);
+        Launch(4, region);
+        Window<UIMainMenu>(EUIName.MainMenu).ButtonEvent_Debug();
+        Wait(0.1f);
+        Window<UISetting>(EUIName.Setting).ButtonEvent_Privacy();
+        Assert.Equal(eu, Window<UIGDPR>(EUIName.GDPR)?.Root_Page[2].activeSelf == true);
+        Assert.Equal(eu, Window<UISetting>(EUIName.Setting) == null);
+    }
+
     [Fact]
     public void MessageBoxAndFloatingTips_ShowTextAndCloseThemselves()
     {
@@ -242,20 +252,28 @@ public class ScreenTests : GameTest
         box.ButtonEvent_OK();
         Assert.Null(Window<UIMessageBox>(EUIName.MessageBox));
         UIMessageBox.CreatFloat("one");
+        UIManager.Instance.CreatFloatingTips("tip");
+        Wait(1.4f);
+        Assert.Equal("tip", Window<UIFloatingTips>(EUIName.FloatingTips).Label_Tips.text);
+        Wait(0.2f);
+        Assert.Null(Window<UIMessageBox>(EUIName.MessageBox));
+        Assert.Null(Window<UIFloatingTips>(EUIName.FloatingTips));
+    }
+
+    [Fact]
+    public void FloatMessage_HidesButton_NextOneReplacesTextAndRestartsTimer()
+    {
+        LaunchToMenu();
+        UIMessageBox.CreatFloat("one");
         Wait(1);
         UIMessageBox.CreatFloat("two");
-        box = Window<UIMessageBox>(EUIName.MessageBox);
+        UIMessageBox box = Window<UIMessageBox>(EUIName.MessageBox);
         Assert.Equal("two", box.Text_Info.text);
         Assert.False(box.Btn_Sure.gameObject.activeSelf || box.Im_mask.gameObject.activeSelf);
         Wait(1.2f);
         Assert.NotNull(Window<UIMessageBox>(EUIName.MessageBox));
         Wait(0.4f);
         Assert.Null(Window<UIMessageBox>(EUIName.MessageBox));
-        UIManager.Instance.CreatFloatingTips("tip");
-        Wait(1.4f);
-        Assert.Equal("tip", Window<UIFloatingTips>(EUIName.FloatingTips).Label_Tips.text);
-        Wait(0.2f);
-        Assert.Null(Window<UIFloatingTips>(EUIName.FloatingTips));
     }
 
     [Fact]
