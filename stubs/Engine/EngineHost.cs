@@ -11,7 +11,7 @@ namespace UnityEngine;
 
 public static class Time
 {
-    internal static double s_Time, s_Unscaled;
+    internal static double s_Time;
     internal static int s_Frame;
     static float s_TimeScale = 1f;
 
@@ -20,8 +20,7 @@ public static class Time
     public static float fixedDeltaTime => EngineHost.FrameTime * s_TimeScale;
     public static float unscaledDeltaTime => EngineHost.FrameTime;
     public static float fixedUnscaledDeltaTime => EngineHost.FrameTime;
-    public static float time => (float)s_Time;
-    public static int frameCount => s_Frame;
+    internal static int frameCount => s_Frame;
 }
 
 public static class EngineHost
@@ -46,7 +45,6 @@ public static class EngineHost
     {
         Time.s_Frame++;
         Time.s_Time += FrameTime * Time.timeScale;
-        Time.s_Unscaled += FrameTime;
         s_InEndOfFrame = false;
         RunStarts();
         if (Time.timeScale > 0f)
@@ -93,7 +91,7 @@ public static class EngineHost
         SceneManager.ResetState();
         Physics2D.ResetState();
         Time.timeScale = 1f;
-        Time.s_Time = Time.s_Unscaled = 0;
+        Time.s_Time = 0;
         Time.s_Frame = 0;
         Screen.ResetDefaults();
         Application.ResetDefaults();

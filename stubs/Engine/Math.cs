@@ -9,11 +9,6 @@ public static class Mathf
 {
     public const float PI = (float)Math.PI;
     public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int v) => Math.Abs(v);
-    public static float Min(float a, float b) => Math.Min(a, b);
-    public static int Min(int a, int b) => Math.Min(a, b);
-    public static float Max(float a, float b) => Math.Max(a, b);
-    public static int Max(int a, int b) => Math.Max(a, b);
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => Clamp(value, 0f, 1f);
@@ -22,7 +17,6 @@ public static class Mathf
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
     public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-    public static float Sign(float f) => f >= 0f ? 1f : -1f;
 }
 
 public struct Vector2
@@ -37,23 +31,17 @@ public struct Vector2
     public static Vector2 left => new Vector2(-1f, 0f);
     public static Vector2 right => new Vector2(1f, 0f);
 
-    public float sqrMagnitude => x * x + y * y;
     public float magnitude => (float)Math.Sqrt(x * x + y * y);
-    public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
     public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
     public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
     public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+    internal static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
     public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
@@ -66,34 +54,27 @@ public struct Vector3
 {
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) : this(x, y, 0f) { }
 
     public static Vector3 zero => new Vector3(0f, 0f, 0f);
     public static Vector3 one => new Vector3(1f, 1f, 1f);
-    public static Vector3 up => new Vector3(0f, 1f, 0f);
-    public static Vector3 down => new Vector3(0f, -1f, 0f);
-    public static Vector3 left => new Vector3(-1f, 0f, 0f);
+    internal static Vector3 up => new Vector3(0f, 1f, 0f);
     public static Vector3 right => new Vector3(1f, 0f, 0f);
-    public static Vector3 forward => new Vector3(0f, 0f, 1f);
+    internal static Vector3 forward => new Vector3(0f, 0f, 1f);
 
-    public float sqrMagnitude => x * x + y * y + z * z;
-    public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+    internal float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-    public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+    internal static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-    public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+    internal static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
     public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
     public override int GetHashCode() => HashCode.Combine(x, y, z);
@@ -102,10 +83,10 @@ public struct Vector3
 
 public struct Quaternion
 {
-    public float x, y, z, w;
-    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    internal float x, y, z, w;
+    internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-    public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+    internal static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
     public static Quaternion AngleAxis(float angle, Vector3 axis)
     {
@@ -116,9 +97,9 @@ public struct Quaternion
     }
 
     /// <summary>Unity's order: z, then x, then y.</summary>
-    public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-    public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-    public static Quaternion Inverse(Quaternion q)
+    internal static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+    internal static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
+    internal static Quaternion Inverse(Quaternion q)
     {
         float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
         return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
@@ -141,13 +122,11 @@ public struct Quaternion
 public struct Color
 {
     public float r, g, b, a;
-    public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-    public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+    internal Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    internal Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
-    public static Color white => new Color(1f, 1f, 1f);
-    public static Color red => new Color(1f, 0f, 0f);
+    internal static Color white => new Color(1f, 1f, 1f);
     public static Color green => new Color(0f, 1f, 0f);
-    public static Color clear => new Color(0f, 0f, 0f, 0f);
 
     public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
     public static bool operator !=(Color x, Color y) => !(x == y);
@@ -161,28 +140,27 @@ public struct Matrix4x4
 {
     Vector3 m_Position, m_Scale;
     Quaternion m_Rotation;
-    public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
+    internal static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
     public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { m_Position = pos, m_Rotation = q, m_Scale = s };
 }
 
 public struct Rect
 {
     public float x, y, width, height;
-    public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+    internal Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    internal Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-    public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-    public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-    public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+    public Vector2 position { get => new Vector2(x, y); }
+    public Vector2 size { get => new Vector2(width, height); }
 }
 
 public struct Bounds
 {
     public Vector3 center, size;
-    public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-    public Vector3 extents => size * 0.5f;
-    public Vector3 min => center - extents;
-    public Vector3 max => center + extents;
+    internal Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+    internal Vector3 extents => size * 0.5f;
+    internal Vector3 min => center - extents;
+    internal Vector3 max => center + extents;
 }
 
 public static class Random
@@ -206,10 +184,6 @@ public struct LayerMask
 {
     static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 } };
     static int s_Next = 8;
-
-    public int value;
-    public static implicit operator int(LayerMask mask) => mask.value;
-    public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
     /// <summary>Built-in names keep Unity's numbers; any other name gets the next user layer (8, 9, ...).</summary>
     public static int NameToLayer(string layerName)

@@ -9,15 +9,10 @@ namespace UnityEngine
 {
     public class Sprite : Object { }
     public class Font : Object { }
-    public class Material : Object { }
-    public class AudioClip : Object { }
+    internal class Material : Object { }
+    internal class AudioClip : Object { }
 
-    public class Texture : Object
-    {
-        [SerializeField] internal int m_Width, m_Height;
-        public int width => m_Width;
-        public int height => m_Height;
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
@@ -27,16 +22,12 @@ namespace UnityEngine
         internal void LoadPng(byte[] data)
         {
             m_Png = data;
-            if (data.Length >= 24) { m_Width = BigEndian(data, 16); m_Height = BigEndian(data, 20); }
         }
-        static int BigEndian(byte[] d, int i) => (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
     }
 
     public abstract class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] int m_SortingOrder;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
 
@@ -46,13 +37,11 @@ namespace UnityEngine
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Vector2 m_Size = Vector2.one;
-        [SerializeField] Color m_Color = Color.white;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Vector2 size { get => m_Size; set => m_Size = value; }
-        public Color color { get => m_Color; set => m_Color = value; }
     }
 
-    /// <summary>Keeps its parameters; a trigger reads true through GetBool from SetTrigger until ResetTrigger.</summary>
+    /// <summary>Keeps its parameters; a trigger reads true through GetBool once SetTrigger is called.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -63,7 +52,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => m_Bools[name] = value;
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => m_Bools[name] = true;
-        public void ResetTrigger(string name) => m_Bools[name] = false;
     }
 
     /// <summary>The clip last played plays until Stop.</summary>
@@ -108,9 +96,7 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true;
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 
     public sealed class Camera : Behaviour { }
@@ -139,26 +125,11 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
-    /// <summary>
-    /// A cutscene player with no timeline: `duration` is data of the prefab; once played, `time`
-    /// runs with scaled time, and at `duration` it stops (state Paused, time 0).
-    /// </summary>
+    /// <summary>A cutscene player with no timeline: `duration` is data of the prefab; Play does nothing.</summary>
     public sealed class PlayableDirector : Behaviour
     {
         public double duration;
-        public double time { get; set; }
-        public PlayState state { get; private set; }
 
-        public void Play() { time = 0; state = PlayState.Playing; }
-        public void Stop() { time = 0; state = PlayState.Paused; }
-
-        void Update()
-        {
-            if (state != PlayState.Playing) return;
-            time += Time.deltaTime;
-            if (time >= duration) Stop();
-        }
+        public void Play() { }
     }
 }

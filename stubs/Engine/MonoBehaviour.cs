@@ -25,11 +25,6 @@ public class MonoBehaviour : Behaviour
         return c;
     }
     public void StopCoroutine(Coroutine routine) => routine?.Stop();
-    public void StopCoroutine(IEnumerator routine)
-    {
-        foreach (var c in EngineHost.s_Coroutines.ToArray())
-            if (ReferenceEquals(c.m_Owner, this) && ReferenceEquals(c.m_Routine, routine)) c.Stop();
-    }
     public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 
     /// <summary>Calls the method (private ones too) once `time` scaled seconds have passed.</summary>
@@ -40,10 +35,6 @@ public class MonoBehaviour : Behaviour
         else
             EngineHost.s_Invokes.Add((this, methodName, Time.s_Time + time));
     }
-    public void CancelInvoke() => EngineHost.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-    public void CancelInvoke(string methodName) => EngineHost.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-    public bool IsInvoking() => EngineHost.s_Invokes.Any(i => ReferenceEquals(i.owner, this));
-    public bool IsInvoking(string methodName) => EngineHost.s_Invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
 }
 
 public class YieldInstruction { }
@@ -60,7 +51,7 @@ public sealed class WaitForEndOfFrame : YieldInstruction { }
 /// <summary>Runs as a nested coroutine: asked once when yielded, then once a frame after Update.</summary>
 public abstract class CustomYieldInstruction : IEnumerator
 {
-    public abstract bool keepWaiting { get; }
+    internal abstract bool keepWaiting { get; }
     public object Current => null;
     public bool MoveNext() => keepWaiting;
     public virtual void Reset() { }
@@ -70,29 +61,14 @@ public sealed class WaitUntil : CustomYieldInstruction
 {
     readonly Func<bool> m_Predicate;
     public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-    public override bool keepWaiting => !m_Predicate();
+    internal override bool keepWaiting => !m_Predicate();
 }
 
 public sealed class WaitWhile : CustomYieldInstruction
 {
     readonly Func<bool> m_Predicate;
     public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-    public override bool keepWaiting => m_Predicate();
-}
-
-public class WaitForSecondsRealtime : CustomYieldInstruction
-{
-    readonly float m_Seconds;
-    double m_Until = -1;
-    public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-    public override bool keepWaiting
-    {
-        get
-        {
-            if (m_Until < 0) m_Until = Time.s_Unscaled + m_Seconds;
-            return Time.s_Unscaled + 1e-6 < m_Until;
-        }
-    }
+    internal override bool keepWaiting => m_Predicate();
 }
 
 /// <summary>A running coroutine; it resumes in the frame phase that its last yield asks for.</summary>
@@ -129,7 +105,6 @@ public sealed class Coroutine : YieldInstruction
                 case WaitForEndOfFrame _: m_Wait = Wait.EndOfFrame; if (!EngineHost.s_InEndOfFrame) m_ResumeFrame--; return;
                 case Coroutine c when c.m_Done: continue;
                 case Coroutine c: c.m_Waiters.Add(this); m_Wait = Wait.Child; return;
-                case AsyncOperation op: if (op.isDone) continue; y = new WaitUntil(() => op.isDone); break;
             }
             if (y is IEnumerator nested)
             {

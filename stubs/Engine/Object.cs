@@ -43,19 +43,13 @@ public class Object
         if (go != null) go.transform.root.gameObject.m_DontDestroy = true;
     }
 
-    public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
-    public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null);
-    public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null);
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, (position, rotation));
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, (position, rotation));
+    public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
+    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
     /// <summary>Live objects on active GameObjects (GameObjects or components).</summary>
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-    public static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault();
+    internal static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault();
     public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.FindObjects(typeof(T)).Cast<T>().ToArray();
-    public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type).ToArray();
 }
 
 public sealed class GameObject : Object
@@ -65,7 +59,6 @@ public sealed class GameObject : Object
     internal bool m_ActiveSelf = true, m_Template, m_DontDestroy;
     string m_Tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name)
     {
         this.name = name;
@@ -76,15 +69,11 @@ public sealed class GameObject : Object
         EngineHost.s_Objects.Add(this);
         EngineHost.s_Components.Add(m_Transform);
     }
-    public GameObject(string name, params Type[] components) : this(name)
-    {
-        foreach (var t in components) AddComponent(t);
-    }
 
     public GameObject gameObject => this;
     public Transform transform => m_Transform;
     public bool activeSelf => m_ActiveSelf;
-    public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
+    internal bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
     public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
     public int layer { get; set; }
     public bool CompareTag(string tag) => m_Tag == tag;
@@ -101,7 +90,7 @@ public sealed class GameObject : Object
 
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     /// <summary>[RequireComponent] types first; Awake and OnEnable at once when active, else at activation.</summary>
-    public Component AddComponent(Type componentType)
+    internal Component AddComponent(Type componentType)
     {
         if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
         {
@@ -124,7 +113,7 @@ public sealed class GameObject : Object
     }
 
     public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-    public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
+    internal Component GetComponent(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
     /// <summary>By class name (or the name of a base class).</summary>
     public Component GetComponent(string type)
     {
@@ -133,14 +122,14 @@ public sealed class GameObject : Object
                 if (t.Name == type || t.FullName == type) return c;
         return null;
     }
-    public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
+    internal T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
 
     /// <summary>Self first, then descendants depth first; only active objects unless includeInactive.</summary>
     public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-    public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
+    internal Component GetComponentInChildren(Type type, bool includeInactive = false) =>
         Hierarchy(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Hierarchy(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-    public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
+    internal T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
     public T[] GetComponentsInParent<T>(bool includeInactive = false)
     {
         var list = new List<T>();
@@ -158,7 +147,7 @@ public sealed class GameObject : Object
     }
 
     /// <summary>Calls the method of that name (private ones and base classes' too) on every script of an active object.</summary>
-    public void SendMessage(string methodName) => SendMessage(methodName, null);
+    internal void SendMessage(string methodName) => SendMessage(methodName, null);
     public void SendMessage(string methodName, object value)
     {
         if (!activeInHierarchy || m_Template) return;
@@ -191,21 +180,14 @@ public class Component : Object
 
     public GameObject gameObject => m_GameObject;
     public Transform transform => m_GameObject?.m_Transform;
-    public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-    public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
     /// <summary>Whether OnEnable, Start and Update reach it.</summary>
     internal virtual bool LifecycleEnabled => true;
 
     public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-    public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-    public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-    public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
     public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
     public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-    public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
 }
 
 public class Behaviour : Component
@@ -228,13 +210,6 @@ public class Behaviour : Component
 
 public class ScriptableObject : Object
 {
-    public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-    public static ScriptableObject CreateInstance(Type type)
-    {
-        var so = (ScriptableObject)Activator.CreateInstance(type, true);
-        so.WakeAsset();
-        return so;
-    }
     /// <summary>Awake then OnEnable, as after an asset is loaded or made.</summary>
     internal void WakeAsset()
     {
@@ -256,6 +231,5 @@ public sealed class RequireComponent : Attribute
 {
     internal readonly Type[] m_Types;
     public RequireComponent(Type requiredComponent) { m_Types = new[] { requiredComponent }; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Types = new[] { requiredComponent, requiredComponent2 }; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Types = new[] { requiredComponent, requiredComponent2, requiredComponent3 }; }
+    internal RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Types = new[] { requiredComponent, requiredComponent2 }; }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's 2D physics, kept plain: a Rigidbody2D moves by its velocity each
 // step (no gravity, no push-back); colliders whose world bounds begin to overlap send
 // OnCollisionEnter2D (OnTriggerEnter2D when either is a trigger) to both sides when at least one
-// side has a Rigidbody2D, and the matching Exit message when they part.
+// side has a Rigidbody2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +35,7 @@ public abstract class Collider2D : Behaviour
     public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
     public Vector2 offset { get => m_Offset; set => m_Offset = value; }
     /// <summary>The body on this object or on a parent.</summary>
-    public Rigidbody2D attachedRigidbody => m_GameObject.GetComponentInParent<Rigidbody2D>(true);
+    internal Rigidbody2D attachedRigidbody => m_GameObject.GetComponentInParent<Rigidbody2D>(true);
     internal abstract Vector2 HalfSize { get; }
 
     /// <summary>World-space box around the shape, the transform's position, rotation and scale applied.</summary>
@@ -71,15 +71,13 @@ public sealed class CircleCollider2D : Collider2D
 public struct ContactPoint2D
 {
     public Vector2 point { get; internal set; }
-    /// <summary>From the other collider toward this side's, along the axis of least overlap.</summary>
-    public Vector2 normal { get; internal set; }
 }
 
 /// <summary>What one side is told: `collider` and `rigidbody` are the OTHER side's.</summary>
 public class Collision2D
 {
     internal ContactPoint2D[] m_Contacts;
-    public Collider2D collider { get; internal set; }
+    internal Collider2D collider { get; set; }
     public Rigidbody2D rigidbody { get; internal set; }
     /// <summary>The other side's velocity less this side's.</summary>
     public Vector2 relativeVelocity { get; internal set; }
@@ -102,7 +100,7 @@ public static class Physics2D
 
     static bool Live(Component c) => !c.m_Destroyed && c.m_GameObject.activeInHierarchy;
 
-    /// <summary>Moves the bodies by velocity*fixedDeltaTime, then reports the colliders that begin (or stop) to overlap.</summary>
+    /// <summary>Moves the bodies by velocity*fixedDeltaTime, then reports the colliders that begin to overlap.</summary>
     internal static void Step()
     {
         foreach (var body in EngineHost.s_Components.OfType<Rigidbody2D>().Where(b => Live(b) && b.bodyType != RigidbodyType2D.Static).ToList())
@@ -122,10 +120,8 @@ public static class Physics2D
                 now[key] = (a, b);
                 if (!s_Touching.ContainsKey(key)) began.Add((a, b));
             }
-        var ended = s_Touching.Where(kv => !now.ContainsKey(kv.Key)).Select(kv => kv.Value).ToList();
         s_Touching = now;
         foreach (var (a, b) in began) Report(a, b, "Enter");
-        foreach (var (a, b) in ended) Report(a, b, "Exit");
     }
 
     static bool Overlap(Collider2D a, Bounds ab, Collider2D b, Bounds bb)
@@ -157,17 +153,16 @@ public static class Physics2D
         Bounds x = a.bounds, y = b.bounds;
         var lo = new Vector2(Math.Max(x.min.x, y.min.x), Math.Max(x.min.y, y.min.y));
         var hi = new Vector2(Math.Min(x.max.x, y.max.x), Math.Min(x.max.y, y.max.y));
-        Vector2 point = (lo + hi) * 0.5f, d = x.center - y.center;
-        Vector2 normal = hi.x - lo.x < hi.y - lo.y ? new Vector2(Mathf.Sign(d.x), 0f) : new Vector2(0f, Mathf.Sign(d.y));
+        Vector2 point = (lo + hi) * 0.5f;
         Vector2 va = ab != null ? ab.velocity : Vector2.zero, vb = bb != null ? bb.velocity : Vector2.zero;
-        Send(a, ab, "OnCollision" + phase + "2D", Make(b, bb, point, normal, vb - va));
-        Send(b, bb, "OnCollision" + phase + "2D", Make(a, ab, point, -normal, va - vb));
+        Send(a, ab, "OnCollision" + phase + "2D", Make(b, bb, point, vb - va));
+        Send(b, bb, "OnCollision" + phase + "2D", Make(a, ab, point, va - vb));
     }
 
-    static Collision2D Make(Collider2D other, Rigidbody2D otherBody, Vector2 point, Vector2 normal, Vector2 relative) => new Collision2D
+    static Collision2D Make(Collider2D other, Rigidbody2D otherBody, Vector2 point, Vector2 relative) => new Collision2D
     {
         collider = other, rigidbody = otherBody, relativeVelocity = relative,
-        m_Contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
+        m_Contacts = new[] { new ContactPoint2D { point = point } }
     };
 
     /// <summary>To the scripts on the collider's object and on its body's object.</summary>

@@ -10,8 +10,6 @@ namespace UnityEngine;
 
 public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxEditor = 16 }
-
 public enum SystemLanguage
 {
     Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
@@ -24,9 +22,6 @@ public enum SystemLanguage
 public static class Application
 {
     public static NetworkReachability internetReachability { get; set; }
-    public static RuntimePlatform platform { get; set; }
-    public static SystemLanguage systemLanguage { get; set; }
-    public static string version { get; set; }
     public static bool isPlaying => true;
 
     static Application() => ResetDefaults();
@@ -34,9 +29,6 @@ public static class Application
     internal static void ResetDefaults()
     {
         internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        platform = RuntimePlatform.Android;
-        systemLanguage = SystemLanguage.English;
-        version = "1.0.6";
     }
 
     /// <summary>Env var PERSISTENT_DATA_PATH when set, else ~/.local/share/game-player; the folder is made if missing.</summary>
@@ -57,9 +49,9 @@ public static class Application
 
 public static class Screen
 {
-    public static int width { get; set; }
-    public static int height { get; set; }
-    public static float dpi { get; set; }
+    public static int width { get; internal set; }
+    public static int height { get; internal set; }
+    public static float dpi { get; internal set; }
 
     static Screen() => ResetDefaults();
 
@@ -80,10 +72,10 @@ public static class Handheld
 public static class Debug
 {
     public static void Log(object message) => Console.Error.WriteLine(message);
-    public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+    internal static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
     public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
     public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-    public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+    internal static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
 }
 
 /// <summary>
@@ -95,17 +87,15 @@ public static class PlayerPrefs
     const string FileName = "PlayerPrefs.json";
     static string s_Path;
     static Dictionary<string, int> s_Ints;
-    static Dictionary<string, float> s_Floats;
     static Dictionary<string, string> s_Strings;
 
     sealed class Data
     {
         public Dictionary<string, int> @int { get; set; } = new Dictionary<string, int>();
-        public Dictionary<string, float> @float { get; set; } = new Dictionary<string, float>();
         public Dictionary<string, string> @string { get; set; } = new Dictionary<string, string>();
     }
 
-    internal static void Reload() { s_Ints = null; s_Floats = null; s_Strings = null; s_Path = null; }
+    internal static void Reload() { s_Ints = null; s_Strings = null; s_Path = null; }
 
     static void Load()
     {
@@ -119,33 +109,28 @@ public static class PlayerPrefs
         }
         data ??= new Data();
         s_Ints = data.@int ?? new Dictionary<string, int>();
-        s_Floats = data.@float ?? new Dictionary<string, float>();
         s_Strings = data.@string ?? new Dictionary<string, string>();
     }
 
     public static void Save()
     {
         Load();
-        var data = new Data { @int = s_Ints, @float = s_Floats, @string = s_Strings };
+        var data = new Data { @int = s_Ints, @string = s_Strings };
         File.WriteAllText(s_Path, JsonSerializer.Serialize(data, new JsonSerializerOptions { WriteIndented = true }));
     }
 
     static void Set<T>(Dictionary<string, T> into, string key, T value)
     {
-        s_Ints.Remove(key); s_Floats.Remove(key); s_Strings.Remove(key);
+        s_Ints.Remove(key); s_Strings.Remove(key);
         into[key] = value;
         Save();
     }
 
     public static void SetInt(string key, int value) { Load(); Set(s_Ints, key, value); }
-    public static void SetFloat(string key, float value) { Load(); Set(s_Floats, key, value); }
     public static void SetString(string key, string value) { Load(); Set(s_Strings, key, value ?? string.Empty); }
     public static int GetInt(string key) => GetInt(key, 0);
     public static int GetInt(string key, int defaultValue) { Load(); return s_Ints.TryGetValue(key, out var v) ? v : defaultValue; }
-    public static float GetFloat(string key) => GetFloat(key, 0f);
-    public static float GetFloat(string key, float defaultValue) { Load(); return s_Floats.TryGetValue(key, out var v) ? v : defaultValue; }
-    public static string GetString(string key) => GetString(key, string.Empty);
     public static string GetString(string key, string defaultValue) { Load(); return s_Strings.TryGetValue(key, out var v) ? v : defaultValue; }
-    public static bool HasKey(string key) { Load(); return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key); }
-    public static void DeleteAll() { Load(); s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear(); Save(); }
+    public static bool HasKey(string key) { Load(); return s_Ints.ContainsKey(key) || s_Strings.ContainsKey(key); }
+    public static void DeleteAll() { Load(); s_Ints.Clear(); s_Strings.Clear(); Save(); }
 }

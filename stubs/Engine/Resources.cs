@@ -17,9 +17,8 @@ public static class Resources
     static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
     public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-    public static Object Load(string path) => Load(path, typeof(Object));
     /// <summary>A prefab answers with its root's component of that type. Null when there is no such file (art excepted).</summary>
-    public static Object Load(string path, Type systemTypeInstance)
+    internal static Object Load(string path, Type systemTypeInstance)
     {
         var obj = LoadAsset(path.Replace('\\', '/').Trim('/'), systemTypeInstance);
         return systemTypeInstance.IsInstanceOfType(obj) ? obj
@@ -64,7 +63,7 @@ public static class Resources
 /// RequireComponents), "Name", "Add" [more component types], "Active", "Tag", "Layer" (name or
 /// number), "Children" [objects], "Transform" {members of its RectTransform}, "&lt;ComponentType&gt;"
 /// {members of that component on it}; any other key is a member of the main component: a
-/// serialized field, else a public settable property ("text", "sprite", "sizeDelta", ...). A string
+/// serialized field, else a public settable property ("text", "sprite", "radius", ...). A string
 /// "./A/B" in a Component or GameObject field names an object built inside this one.
 /// </summary>
 internal static class AssetReader
@@ -72,7 +71,6 @@ internal static class AssetReader
     internal sealed class Ctx
     {
         public GameObject owner;
-        public bool jsonUtility;
         public string file;
     }
 
@@ -205,7 +203,7 @@ internal static class AssetReader
     internal static void SetMembers(object target, JsonElement el, Ctx ctx)
     {
         foreach (var p in el.EnumerateObject())
-            if (p.Name != "Type" && !SetMember(target, p.Name, p.Value, ctx) && !ctx.jsonUtility)
+            if (p.Name != "Type" && !SetMember(target, p.Name, p.Value, ctx))
                 Debug.LogWarning(ctx.file + ": " + target.GetType().Name + " has no member \"" + p.Name + "\"");
     }
 
@@ -216,7 +214,7 @@ internal static class AssetReader
         {
             var f = Serial.Fields(target.GetType()).FirstOrDefault(x => string.Equals(x.Name, key, cmp));
             if (f != null) { f.SetValue(target, Read(value, f.FieldType, ctx, key)); return true; }
-            var p = ctx.jsonUtility ? null : target.GetType().GetProperties().FirstOrDefault(x => string.Equals(x.Name, key, cmp) && x.SetMethod?.IsPublic == true);
+            var p = target.GetType().GetProperties().FirstOrDefault(x => string.Equals(x.Name, key, cmp) && x.SetMethod?.IsPublic == true);
             if (p != null) { p.SetValue(target, Read(value, p.PropertyType, ctx, key)); return true; }
         }
         return false;
@@ -245,7 +243,7 @@ internal static class AssetReader
         if (et != null && kind == JsonValueKind.Array)
             return Serial.MakeCollection(type, v.EnumerateArray().Select((e, i) => Read(e, et, ctx, name + "[" + i + "]")).ToList());
 
-        if (typeof(Object).IsAssignableFrom(type) && !ctx.jsonUtility)
+        if (typeof(Object).IsAssignableFrom(type))
         {
             if (kind == JsonValueKind.String && v.GetString().StartsWith("./") && ctx.owner != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
             {
@@ -268,18 +266,17 @@ internal static class AssetReader
                 finally { if (ctx.owner == null) EngineHost.s_TemplateBuild--; }
             }
         }
-        if (kind == JsonValueKind.Object && (typeof(Object).IsAssignableFrom(type) ? !ctx.jsonUtility : Serial.IsSerializableClass(type) || type.IsValueType))
+        if (kind == JsonValueKind.Object && (typeof(Object).IsAssignableFrom(type) || Serial.IsSerializableClass(type) || type.IsValueType))
         {
             // An inline asset (a ScriptableObject, say; "name" names it) or a [Serializable] value.
-            var t = v.TryGetProperty("Type", out var tn) && !ctx.jsonUtility ? ResolveType(tn.GetString(), ctx.file) : type;
+            var t = v.TryGetProperty("Type", out var tn) ? ResolveType(tn.GetString(), ctx.file) : type;
             var o = Activator.CreateInstance(t, true);
             if (o is Object named) named.name = name;
-            SetMembers(o, v, new Ctx { file = ctx.file, jsonUtility = ctx.jsonUtility, owner = o is Object ? null : ctx.owner });
+            SetMembers(o, v, new Ctx { file = ctx.file, owner = o is Object ? null : ctx.owner });
             Serial.Normalize(o);
             (o as ScriptableObject)?.WakeAsset();
             return o;
         }
-        if (ctx.jsonUtility) return null;
         throw new InvalidDataException(ctx.file + ": cannot read \"" + name + "\" as " + type.Name);
     }
 

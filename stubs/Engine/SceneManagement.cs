@@ -8,13 +8,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        /// <summary>While false the load waits (progress 0.9).</summary>
-        public bool allowSceneActivation { get; set; } = true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -30,28 +24,23 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static Scene s_Active;
-        static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> s_Pending = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(string name, LoadSceneMode mode)> s_Pending = new List<(string, LoadSceneMode)>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => s_Active;
-        public static void LoadScene(string sceneName) => Queue(sceneName, LoadSceneMode.Single, null);
+        public static void LoadScene(string sceneName) => Queue(sceneName, LoadSceneMode.Single);
         /// <summary>Additive: the open objects stay and the active scene does not change.</summary>
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode, null);
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            return Queue(sceneName, LoadSceneMode.Single, op) ? op : null;
-        }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
 
-        static bool Queue(string sceneName, LoadSceneMode mode, AsyncOperation op)
+        static bool Queue(string sceneName, LoadSceneMode mode)
         {
             if (EngineHost.SceneBuilder(sceneName) == null)
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
                 return false;
             }
-            s_Pending.Add((sceneName, mode, op));
+            s_Pending.Add((sceneName, mode));
             return true;
         }
 
@@ -63,8 +52,7 @@ namespace UnityEngine.SceneManagement
         {
             for (int n = s_Pending.Count; n > 0 && s_Pending.Count > 0; n--)
             {
-                var (name, mode, op) = s_Pending[0];
-                if (op != null && !op.allowSceneActivation) { op.progress = 0.9f; return; }
+                var (name, mode) = s_Pending[0];
                 s_Pending.RemoveAt(0);
                 if (mode == LoadSceneMode.Single)
                     foreach (var root in EngineHost.LiveObjects().Where(g => g.m_Transform.m_Parent is null && !g.m_DontDestroy).ToList())
@@ -77,7 +65,6 @@ namespace UnityEngine.SceneManagement
                     try { handler(scene, mode); }
                     catch (Exception e) { Debug.LogException(e); }
                 }
-                if (op != null) { op.isDone = true; op.progress = 1f; }
             }
         }
 

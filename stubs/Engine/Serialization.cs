@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's serialization: the fields Unity keeps (public or [SerializeField],
-// of a serializable type), Instantiate's copy of a hierarchy with those fields (references into
-// the copied hierarchy pointed at the copies), and JsonUtility.
+// of a serializable type) and Instantiate's copy of a hierarchy with those fields (references into
+// the copied hierarchy pointed at the copies).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 
 namespace UnityEngine;
 
@@ -117,21 +116,13 @@ internal static class Serial
     }
 }
 
-/// <summary>Instantiate: a live copy of a GameObject hierarchy (or of an asset).</summary>
+/// <summary>Instantiate: a live copy of a GameObject hierarchy.</summary>
 internal static class Cloner
 {
-    internal static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3 pos, Quaternion rot)? placement)
+    internal static Object Clone(Object original, Transform parent)
     {
         if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
         var srcRoot = original as GameObject ?? (original as Component)?.m_GameObject;
-        if (srcRoot == null)
-        {
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            Serial.CopyFields(original, copy, new Dictionary<Object, Object>());
-            copy.name = original.name + "(Clone)";
-            (copy as ScriptableObject)?.WakeAsset();
-            return copy;
-        }
 
         var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
         var root = CopyTree(srcRoot, null, map);
@@ -145,12 +136,7 @@ internal static class Cloner
             rt.m_Parent = parent;
             parent.m_Children.Add(rt);
         }
-        if (placement.HasValue)
-        {
-            rt.position = placement.Value.pos;
-            rt.rotation = placement.Value.rot;
-        }
-        else if (parent == null || worldSpace)
+        if (parent == null)
         {
             rt.position = srcRoot.m_Transform.position;
             rt.rotation = srcRoot.m_Transform.rotation;
@@ -182,38 +168,5 @@ internal static class Cloner
         foreach (var child in src.m_Transform.m_Children)
             CopyTree(child.m_GameObject, go, map);
         return go;
-    }
-}
-
-public static class JsonUtility
-{
-    public static string ToJson(object obj) => ToJson(obj, false);
-    /// <summary>Serialized fields; enums as numbers, vectors as {"x":..}, Objects as {"instanceID":..}.</summary>
-    public static string ToJson(object obj, bool prettyPrint) =>
-        obj == null ? string.Empty : JsonSerializer.Serialize(Tree(obj, obj.GetType(), 0), new JsonSerializerOptions { WriteIndented = prettyPrint });
-
-    public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-    /// <summary>Null for an empty string; enums as numbers or names, vectors as {"x":..} or arrays; Object references are not read.</summary>
-    public static object FromJson(string json, Type type)
-    {
-        if (string.IsNullOrEmpty(json)) return null;
-        var obj = Activator.CreateInstance(type, true);
-        using var doc = JsonDocument.Parse(json);
-        AssetReader.SetMembers(obj, doc.RootElement, new AssetReader.Ctx { jsonUtility = true });
-        Serial.Normalize(obj);
-        return obj;
-    }
-
-    static object Tree(object v, Type type, int depth)
-    {
-        if (v == null) return type == typeof(string) ? string.Empty : Serial.ElementType(type) != null ? new object[0] : null;
-        var vt = v.GetType();
-        if (v is Enum) return Convert.ToInt64(v);
-        if (v is string || vt.IsPrimitive) return v;
-        if (v is Object o) return new Dictionary<string, object> { ["instanceID"] = o.m_Id };
-        var et = Serial.ElementType(vt);
-        if (et != null) return ((IEnumerable)v).Cast<object>().Select(e => Tree(e, et, depth)).ToList();
-        if (vt.IsValueType && vt.Namespace == "UnityEngine") return vt.GetFields().ToDictionary(f => f.Name, f => f.GetValue(v));
-        return depth > 10 ? null : Serial.Fields(vt).ToDictionary(f => f.Name, f => Tree(f.GetValue(v), f.FieldType, depth + 1));
     }
 }

@@ -2,12 +2,11 @@
 // values with the parent applied for world values, and RectTransform layout values kept as plain
 // numbers (no layout pass runs).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine;
 
-public class Transform : Component, IEnumerable
+public class Transform : Component
 {
     internal Transform m_Parent;
     internal readonly List<Transform> m_Children = new List<Transform>();
@@ -17,16 +16,15 @@ public class Transform : Component, IEnumerable
 
     internal Transform() { }
 
-    public Transform parent { get => m_Parent; set => SetParent(value, true); }
-    public Transform root => m_Parent is null ? this : m_Parent.root;
+    public Transform parent { get => m_Parent; }
+    internal Transform root => m_Parent is null ? this : m_Parent.root;
     public int childCount => m_Children.Count;
     public Transform GetChild(int index) =>
         index >= 0 && index < m_Children.Count ? m_Children[index] : throw new UnityException("Transform child out of bounds");
-    public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
     public void SetParent(Transform p) => SetParent(p, true);
     /// <summary>Entering or leaving an inactive parent runs OnEnable / OnDisable as SetActive would.</summary>
-    public void SetParent(Transform p, bool worldPositionStays)
+    internal void SetParent(Transform p, bool worldPositionStays)
     {
         for (var t = p; !(t is null); t = t.m_Parent)
             if (ReferenceEquals(t, this)) { Debug.LogError("SetParent: a transform cannot be its own ancestor"); return; }
@@ -80,14 +78,13 @@ public class Transform : Component, IEnumerable
     public Quaternion rotation
     {
         get => m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
-        set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
+        internal set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
     }
-    public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+    internal Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
     public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
 
-    public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-    public Vector3 InverseTransformPoint(Vector3 p) => Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
+    internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+    internal Vector3 InverseTransformPoint(Vector3 p) => Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale);
     public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
     /// <summary>Degrees about the object's own axes.</summary>
     public void Rotate(Vector3 eulers) => m_LocalRotation *= Quaternion.Euler(eulers);
@@ -104,13 +101,6 @@ public sealed class RectTransform : Transform
     public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
     public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
     public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
-    public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-    public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-    public Vector2 offsetMin
-    {
-        get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
-        set { var d = value - offsetMin; m_SizeDelta -= d; m_AnchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot); }
-    }
     public Vector2 offsetMax
     {
         get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
@@ -127,7 +117,7 @@ public sealed class RectTransform : Transform
     }
 }
 
-public class UnityException : Exception
+internal class UnityException : Exception
 {
     public UnityException(string message) : base(message) { }
 }

@@ -11,23 +11,19 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
-        void OnEnable() { if (current == null) current = this; }
-        void OnDisable() { if (current == this) current = null; }
+        public static EventSystem current { get; }
     }
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
+        internal BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -80,12 +76,7 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
     }
 
-    public class Button : Selectable
-    {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-    }
+    public class Button : Selectable { }
 
     /// <summary>A value from 0 to 1.</summary>
     public class Slider : Selectable
@@ -108,11 +99,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
-    {
-        [SerializeField] string m_Text = string.Empty;
-        public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
-    }
+    public class InputField : Selectable { }
 
     public class ScrollRect : UIBehaviour
     {
@@ -124,7 +111,7 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour
     {
         [SerializeField] float m_Spacing;
-        public float spacing { get => m_Spacing; set => m_Spacing = value; }
+        public float spacing { get => m_Spacing; }
     }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }

@@ -31,7 +31,6 @@ public static class AdsManager
     // Runs once on the next scene load, then is cleared.
     public static Action OnSceneLoadAds
     {
-        get { return s_OnSceneLoadAds; }
         set
         {
             s_OnSceneLoadAds = value;

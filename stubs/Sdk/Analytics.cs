@@ -60,7 +60,7 @@ public static class DeltaDNAEventHelper
 
 public static class MagicTavernHelper
 {
-    public static bool IsInited { get; set; } = true;
+    public static bool IsInited { get; } = true;
 
     public static void Track(string eventName, params object[] args)
     {

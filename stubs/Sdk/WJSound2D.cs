@@ -49,13 +49,13 @@ public static class WJSound2D
         }
     }
 
-    public static void PlaySoundEffect(string name)
+    internal static void PlaySoundEffect(string name)
     {
         if (MuteSoundEffect) return;
         LastEffect = name;
     }
 
-    public static void PlayBackground(string name)
+    internal static void PlayBackground(string name)
     {
         AudioSource source = BgAudioSource;
         source.mute = MuteBackground;

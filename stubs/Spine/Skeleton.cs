@@ -14,7 +14,7 @@ namespace Spine
         {
             if (!m_Slots.TryGetValue(slotName, out Slot slot))
             {
-                slot = new Slot(slotName);
+                slot = new Slot();
                 m_Slots.Add(slotName, slot);
             }
             return slot;
@@ -29,16 +29,14 @@ namespace Spine
 
     public class Slot
     {
-        public Slot(string name) { Name = name; }
+        internal Slot() { }
 
-        public string Name { get; }
-
-        public Attachment Attachment { get; set; }
+        public Attachment Attachment { get; internal set; }
     }
 
     public class Attachment
     {
-        public Attachment(string name) { Name = name; }
+        internal Attachment(string name) { Name = name; }
 
         public string Name { get; }
     }
