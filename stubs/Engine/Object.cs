@@ -122,7 +122,7 @@ public sealed class GameObject : Object
                 if (t.Name == type || t.FullName == type) return c;
         return null;
     }
-    public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
+    internal T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray();
 
     /// <summary>Self first, then descendants depth first; only active objects unless includeInactive.</summary>
     public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);

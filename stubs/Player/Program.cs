@@ -158,7 +158,7 @@ public static class Program
 
     /// <summary>
     /// "click Name": a pointer click on the object of that name (a pin, a window's toggle), as a tap
-    /// on the screen: the first object up its parents that has a click handler takes it.
+    /// on the screen: the first click handler on it or up its parents takes it.
     /// </summary>
     private static void Click(string name)
     {
@@ -167,17 +167,10 @@ public static class Program
         {
             throw new ArgumentException("no object named " + name);
         }
-        for (Transform t = target.transform; t != null; t = t.parent)
+        IPointerClickHandler handler = target.transform.GetComponentInParent<IPointerClickHandler>();
+        if (handler != null)
         {
-            IPointerClickHandler[] handlers = t.gameObject.GetComponents<IPointerClickHandler>();
-            foreach (IPointerClickHandler handler in handlers)
-            {
-                handler.OnPointerClick(new PointerEventData(EventSystem.current));
-            }
-            if (handlers.Length > 0)
-            {
-                return;
-            }
+            handler.OnPointerClick(new PointerEventData(EventSystem.current));
         }
     }
 
