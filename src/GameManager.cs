@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour
         IsShowHint = false;
 
         // Every pin reports its moves, in the order the player made them.
-        var plugs = FindObjectsOfType<PlugUnitBase>();
+        var plugs = FindObjectsOfType<PlugUnitBase>(true);
         for (int i = 0; i < plugs.Length; i++)
         {
             int index = i;

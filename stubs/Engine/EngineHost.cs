@@ -100,9 +100,10 @@ public static class EngineHost
 
     internal static IEnumerable<GameObject> LiveObjects() => s_Objects.Where(g => !g.m_Destroyed);
 
-    internal static IEnumerable<Object> FindObjects(Type type) => type == typeof(GameObject)
-        ? LiveObjects().Where(g => g.activeInHierarchy).ToList()
-        : s_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c) && c.m_GameObject.activeInHierarchy).Cast<Object>().ToList();
+    // Scene objects only: a loaded prefab's template is never found, inactive ones when asked for.
+    internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive = false) => type == typeof(GameObject)
+        ? LiveObjects().Where(g => includeInactive || g.activeInHierarchy).ToList()
+        : s_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c) && (includeInactive || c.m_GameObject.activeInHierarchy)).Cast<Object>().ToList();
 
     // ---- activation ----
     internal static void Activate(GameObject root)

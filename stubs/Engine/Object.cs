@@ -49,7 +49,7 @@ public class Object
     /// <summary>Live objects on active GameObjects (GameObjects or components).</summary>
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     internal static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault();
-    public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.FindObjects(typeof(T)).Cast<T>().ToArray();
+    public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object => EngineHost.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
 }
 
 public sealed class GameObject : Object

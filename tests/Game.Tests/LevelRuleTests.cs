@@ -226,6 +226,7 @@ public class LevelRuleTests : LevelPlayTest
         Assert.Equal(0f, HeroAnim.GetFloat("moveSpeed"));
         Assert.Empty(m_Overs); // the stage's pin is left
         pin2.OnPointerClick(Pointer());
+        Assert.Equal("0-1", gm.GetPlugSequence());
         Wait(2f);
         Assert.Equal(new[] { true }, m_Overs);
         Assert.True(HeroAnim.GetBool("victory"));
