@@ -46,7 +46,7 @@ public class Object
     public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
     public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
-    /// <summary>Live objects on active GameObjects (GameObjects or components).</summary>
+    /// <summary>Live objects on active GameObjects (GameObjects or components), inactive ones too when asked.</summary>
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     internal static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault();
     public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object => EngineHost.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
