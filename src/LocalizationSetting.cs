@@ -91,6 +91,10 @@ public class LocalizationSetting : ScriptableObject
         {
             if (config.English.Equals(item.English))
             {
+                if (item == config)
+                {
+                    break;
+                }
                 if (!m_Configs.Contains(item))
                 {
                     AddConfig(item);

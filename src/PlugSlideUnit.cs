@@ -122,9 +122,9 @@ public class PlugSlideUnit : PlugUnitBase, IPointerClickHandler, IPointerDownHan
         Vector2 targetPos = dir * (toRightSide ? moveRange : -moveRange);
         yield return new WaitUntil(() =>
         {
-            // Eases toward the target each frame and snaps once within 0.05; the step uses
-            // fixedDeltaTime even though WaitUntil runs every frame.
-            RootPlug.localPosition = Vector2.Lerp(RootPlug.localPosition, targetPos, Time.fixedDeltaTime * MoveSpeed);
+            // Eases toward the target each frame and snaps once within 0.05; the step is the
+            // frame's unscaled time, so the slide goes on while the game is paused.
+            RootPlug.localPosition = Vector2.Lerp(RootPlug.localPosition, targetPos, Time.unscaledDeltaTime * MoveSpeed);
             return Vector2.Distance(RootPlug.localPosition, targetPos) < 0.05f;
         });
 

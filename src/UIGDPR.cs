@@ -234,9 +234,10 @@ public class UIGDPR : UIWindowBase
 
     private void OnApplicationFocus(bool focus)
     {
-        if(!focus)
+        if(!focus && GameData.GetGDPR_Analytics())
         {
-            // Code 4 is sent whenever the app loses focus while this window exists.
+            // Code 4 is sent when the app loses focus while this window exists, if analytics
+            // was allowed.
             RenveVanHelper.Track("gdpr", 4);
         }
     }

@@ -67,6 +67,7 @@ public class UIMessageBox : UIWindowBase
     private IEnumerator FloatClose()
     {
         // Holds for one second at full opacity, then fades over half a second.
+        m_CanvasGroup.alpha = 1;
         yield return new WaitForSeconds(1f);
         float duration = 0.5f;
         yield return new WaitWhile(() =>

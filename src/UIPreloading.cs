@@ -75,7 +75,7 @@ public class UIPreloading : UIWindowBase
         // Always returns true, so the dot animation runs until the window is destroyed.
         yield return new WaitWhile(() =>
         {
-            duration -= Time.fixedUnscaledDeltaTime;
+            duration -= Time.unscaledDeltaTime;
             if (duration <= 0)
             {
                 Label_Txt.text = ".".PadRight(count, '.');
@@ -102,11 +102,9 @@ public class UIPreloading : UIWindowBase
         float duration = m_CloseDutation;
         yield return new WaitWhile(() =>
         {
-            // Steps by fixedDeltaTime each frame, so fade speed depends on frame rate, and the
-            // lerp uses 1 - duration, so the alpha reaches 0 after one second of a 2-second
-            // default.
-            duration -= Time.fixedDeltaTime;
-            m_Group.alpha = Mathf.Lerp(1, 0, 1 - duration);
+            // Steps by the frame's unscaled time; the alpha goes from 1 to 0 over the whole duration.
+            duration -= Time.unscaledDeltaTime;
+            m_Group.alpha = Mathf.Lerp(1, 0, 1 - duration / m_CloseDutation);
             return duration > 0;
         });
         base.Close();

@@ -79,7 +79,7 @@ public class UIWindowBase : MonoBehaviour
             // 1 to 0, and then it closes.
             transform.position = Vector3.Lerp(startPos, endPos, 1 - duration / 0.5f);
             transform.localScale = Vector3.one * (duration / 0.5f);
-            duration -= Time.fixedUnscaledDeltaTime;
+            duration -= Time.unscaledDeltaTime;
             return duration > 0;
         });
         Close();

@@ -19,7 +19,6 @@ public static class Time
     public static float deltaTime => EngineHost.FrameTime * s_TimeScale;
     public static float fixedDeltaTime => EngineHost.FrameTime;
     public static float unscaledDeltaTime => EngineHost.FrameTime;
-    public static float fixedUnscaledDeltaTime => EngineHost.FrameTime;
     internal static int frameCount => s_Frame;
 }
 

@@ -105,6 +105,7 @@ public class ConsentTests : GameTest
         CutScenesManager.SetCutScenesPlayed(CutScenesManager.ECutScenesType.Opening);
         Launch(4);
         UIGDPR gdpr = Window<UIGDPR>(EUIName.GDPR);
+        gdpr.gameObject.SendMessage("OnApplicationFocus", false);
         gdpr.ButtonEvent_Accept(0);
         Assert.True(GameData.GetGDPR_Analytics() && GameData.GetGDPR_ADS());
         Assert.Single(Output.ToString().Split('\n'), l => l.StartsWith("[track] gdpr"));
