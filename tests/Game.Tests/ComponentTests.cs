@@ -4,7 +4,7 @@ using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 18: the small components on their own objects.</summary>
+/// <summary>The small components on their own objects.</summary>
 public class ComponentTests : LevelPlayTest
 {
     [Fact]

@@ -47,7 +47,7 @@ public abstract class LevelPlayTest : GameTest
     }
 }
 
-/// <summary>Jobs 5, 6, 7 and 10: level start, gameplay HUD, pins and the game-over window.</summary>
+/// <summary>Level start, gameplay HUD, pins and the game-over window.</summary>
 public class LevelFlowTests : LevelPlayTest
 {
     private string Out => Output.ToString();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8 and 9: the hero's, fluids' and mines' rules, in the built level with the game's prefabs and bodies placed on the way.</summary>
+/// <summary>The hero's, fluids' and mines' rules, in the built level with the game's prefabs and bodies placed on the way.</summary>
 public class LevelRuleTests : LevelPlayTest
 {
     private readonly List<bool> m_Overs = new List<bool>();
