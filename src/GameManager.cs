@@ -55,8 +55,8 @@ public class GameManager : MonoBehaviour
     public bool IsGameOver { get; private set; }
     public bool IsNowLevelHint { get; private set; }
 
-    // A treasure level is lost once fewer than this many treasures can still be collected.
-    private const int TREATURE_NEED = 15;
+    // The treasures the hero must collect in a treasure level; it is lost once fewer can still be collected.
+    public const int TREATURE_NEED = 15;
     private int treatureTotal;
     private int treatureBurnt;
     private bool b_IsTreatureLost;

@@ -52,7 +52,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
 
     public Vector2 VelocityBeforeCollision { get; private set; }
 
-    private ESpineAttach AttackState;
+    private ESpineAttach AttachState;
 
     //记录获得财宝的数量，方便对其通关情况进行判断
     private int getTreatureNum;
@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
             {
                 case ESpineAttach.Mask:
                     // Gear is a flag set; OR-ing keeps anything else already held.
-                    AttackState |= ESpineAttach.Mask;
+                    AttachState |= ESpineAttach.Mask;
                     SpineAttachSetting.Instance.SetPlayerAttach(ESpineAttach.Mask, m_SpineAttach);
                     break;
             }
@@ -224,10 +224,10 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
             Destroy(collision.rigidbody.gameObject);
 
             //记录获得财宝数量
-            if (getTreatureNum < 15)
+            if (getTreatureNum < GameManager.TREATURE_NEED)
             {
                 getTreatureNum++;
-                if (getTreatureNum >= 15)
+                if (getTreatureNum >= GameManager.TREATURE_NEED)
                 {
                     GameManager.Instance.CheckLevelTarget();
                 }
@@ -239,7 +239,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
             // none, the collider's position is used instead.
             ContactPoint2D[] contacts = new ContactPoint2D[collision.contacts.Length];
             collision.GetContacts(contacts);
-            ParticleSystem bpdot_dir = null;
+            ParticleSystem effect = null;
             switch (collision.rigidbody.gameObject.tag)
             {
                 case "Hot":
@@ -271,11 +271,11 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
 
 
 
-                    bpdot_dir = Instantiate(Resources.Load<ParticleSystem>("Particles/baodian"));
+                    effect = Instantiate(Resources.Load<ParticleSystem>("Particles/baodian"));
                     if (contacts.Length > 0)
-                        bpdot_dir.transform.position = contacts[0].point;
+                        effect.transform.position = contacts[0].point;
                     else
-                        bpdot_dir.transform.position = collision.transform.position;
+                        effect.transform.position = collision.transform.position;
                     break;
                 case "DeadObject":
                     SetFinishState(EFinishType.Stone);
@@ -286,14 +286,14 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
                     if (TUtility.CheckDeadObjectSpeed(VelocityBeforeCollision, collision.rigidbody.GetComponent<IVelocityBeforeCollision>().VelocityBeforeCollision, collision.relativeVelocity))
                     {
                         SetFinishState(EFinishType.Stone);
-                        Common.PlaySoundEffect(string.Format("Common:{0}", "MCdie1"));
+                        Common.PlaySoundEffect("Common:MCdie1");
                     }
 
-                    bpdot_dir = Instantiate(Resources.Load<ParticleSystem>("Particles/shouji"));
+                    effect = Instantiate(Resources.Load<ParticleSystem>("Particles/shouji"));
                     if (contacts.Length > 0)
-                        bpdot_dir.transform.position = contacts[0].point;
+                        effect.transform.position = contacts[0].point;
                     else
-                        bpdot_dir.transform.position = collision.transform.position;
+                        effect.transform.position = collision.transform.position;
                     break;
 
                 case "Enemy":
@@ -309,8 +309,8 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
                     break;
             }
 
-            if (bpdot_dir != null)
-                Destroy(bpdot_dir.gameObject, bpdot_dir.main.duration);
+            if (effect != null)
+                Destroy(effect.gameObject, effect.main.duration);
         }
     }
 
@@ -410,7 +410,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
         {
             // Each physics step, slow treasure (under 2) is pulled toward the hero. This waits
             // until the TreasureCreator root has no children left.
-            yield return new WaitWhile(new System.Func<bool>(() =>
+            yield return new WaitWhile(() =>
             {
                 for (int i = 0; i < root.transform.childCount; i++)
                 {
@@ -424,16 +424,16 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
                     }
                 }
                 return root.transform.childCount > 0;
-            }));
+            });
         }
     }
 
     private void SetAttach(ESpineAttach type, bool isOn)
     {
         if (isOn)
-            AttackState |= type;
+            AttachState |= type;
         else
-            AttackState = (AttackState & ~type);
+            AttachState = (AttachState & ~type);
 
         // Picking up gear cancels the victory pose so the equip animation can show.
         m_Animator.SetBool("victory", false);
@@ -451,7 +451,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
     private bool CheckAttach(ESpineAttach type)
     {
         // True if any bit of the given flag is held.
-        return (AttackState & type) != 0;
+        return (AttachState & type) != 0;
     }
 
     private void GameLose()
@@ -522,7 +522,7 @@ public class PlayerController : MonoBehaviour, ILevelTarget, IReactor, IVelocity
         {
             if (GameManager.Instance.GetLevelObjController<TreasureCreator>() != null)
             {
-                return getTreatureNum >= 15;
+                return getTreatureNum >= GameManager.TREATURE_NEED;
             }
 
 
