@@ -35,8 +35,8 @@ public class FluidCreator : MonoBehaviour
     /// </summary>
     private void Spawn()
     {
-        // One prefab per state, e.g. Objectitem/Water.
-        FluidUnit prefab = Resources.Load<FluidUnit>("Objectitem/" + m_FluidState);
+        // One prefab per state, e.g. ObjectItem/Water.
+        FluidUnit prefab = Resources.Load<FluidUnit>("ObjectItem/" + m_FluidState);
         if (prefab == null)
             return;
 
@@ -82,11 +82,11 @@ public class FluidCreator : MonoBehaviour
             float angle = 0.1f;
             // Gizmos.matrix and Gizmos.color are shared by all gizmo drawing, so both are saved
             // here and restored at the end.
-            Matrix4x4 temp = Gizmos.matrix;
+            Matrix4x4 oldMatrix = Gizmos.matrix;
             // Rotating 90 degrees about X maps the local XZ plane, where the circle is built, onto
             // the object's XY plane.
             Gizmos.matrix = Matrix4x4.TRS(transform.position, transform.rotation * Quaternion.AngleAxis(90f, Vector3.right), Vector3.one);
-            Color temp2 = Gizmos.color;
+            Color oldColor = Gizmos.color;
             Gizmos.color = m_GizmosColor;
             Vector3 vector = Vector3.zero;
             Vector3 start = Vector3.zero;
@@ -109,8 +109,8 @@ public class FluidCreator : MonoBehaviour
             }
             // Closes the gap between the last sample and the first point.
             Gizmos.DrawLine(start, vector);    
-            Gizmos.color = temp2;
-            Gizmos.matrix = temp;
+            Gizmos.color = oldColor;
+            Gizmos.matrix = oldMatrix;
         }
     }
 

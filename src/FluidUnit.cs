@@ -45,8 +45,8 @@ public class FluidUnit : MonoBehaviour
     {
         Delet();
         // transform.position stays readable after Delet because Destroy is deferred.
-        GameObject Stone = Instantiate(Resources.Load<GameObject>("Objectitem/Stone"), transform.parent);
-        Stone.transform.position = transform.position;
+        GameObject stone = Instantiate(Resources.Load<GameObject>("ObjectItem/Stone"), transform.parent);
+        stone.transform.position = transform.position;
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ public class FluidUnit : MonoBehaviour
         if (i >= 1 && i <= 3)
         {
             Common.PlaySoundEffect("Common:bubble");
-            GameObject bubble = Instantiate(Resources.Load<GameObject>("Objectitem/Bubble"), transform.parent);
+            GameObject bubble = Instantiate(Resources.Load<GameObject>("ObjectItem/Bubble"), transform.parent);
             bubble.transform.position = transform.position;
             return true;
         }

@@ -157,9 +157,9 @@ public class PlugSlideUnit : PlugUnitBase, IPointerClickHandler, IPointerDownHan
             StopAllCoroutines();
             // Returns to the side it started from, without adding to the count.
             StartCoroutine(MoveTo(!b_IsNowLeft, false));
-            var gunpowder = Instantiate(Resources.Load<ParticleSystem>("Particles/huoxing"));
-            gunpowder.transform.position = collision.contacts[0].point;
-            Destroy(gunpowder.gameObject, gunpowder.main.duration);
+            var sparks = Instantiate(Resources.Load<ParticleSystem>("Particles/huoxing"));
+            sparks.transform.position = collision.contacts[0].point;
+            Destroy(sparks.gameObject, sparks.main.duration);
         }
     }
 
