@@ -55,7 +55,7 @@ public class PartLevelChapter : MonoBehaviour {
 		Im_Ending.gameObject.SetActive(m_Config.Levels[m_Config.Levels.Length - 1].AnimeEnding != null);
 		//创建点
 		for (int i = 0; i < m_Config.Levels.Length; i++) {
-			var obj = Instantiate<PartLevelPoint>(Obj_LevelPoint, RootPoint);
+			var obj = Instantiate(Obj_LevelPoint, RootPoint);
 			obj.Init(m_Config.Levels[i], nowLevelIndex);
 			//开场动画没放就不显示开场动画和第一关的连线
 			if (!Im_Opening.gameObject.activeSelf && i == 0) {

@@ -9,8 +9,8 @@ public class UIGDPR : UIWindowBase
     
     public GameObject[] Btn_Switch_Analytics;
     public GameObject[] Btn_Switch_Ads;
-    public UnityEngine.UI.Toggle Toggle_Analytics;
-    public UnityEngine.UI.Toggle Toggle_Ads;
+    public Toggle Toggle_Analytics;
+    public Toggle Toggle_Ads;
 
     public GameObject[] URL_ios;
     public GameObject[] URL_google;

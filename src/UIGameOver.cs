@@ -240,7 +240,7 @@ public class UIGameOver : UIWindowBase
                 // ad leaves it available.
                 Btn_MoreCoin.gameObject.SetActive(false);
             }
-        }); ;
+        });
     }
 
     public void ButtonEvent_WinReplay()

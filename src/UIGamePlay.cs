@@ -119,7 +119,7 @@ public class UIGamePlay : UIWindowBase
     void OnHintOver()
     {
         PlugUnitBase plug = GameManager.Instance.m_PlugHintStep[GameManager.Instance.m_PlugHintStep.Length - 1];
-        m_HintHand = Instantiate<GameObject>(Resources.Load<GameObject>("ObjectItem/HintHand"));
+        m_HintHand = Instantiate(Resources.Load<GameObject>("ObjectItem/HintHand"));
         m_HintHand.transform.position = plug.GetComponentInChildren<BoxCollider2D>().bounds.center;
         Mask.SetActive(false);
     }

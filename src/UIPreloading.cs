@@ -15,7 +15,7 @@ public class UIPreloading : UIWindowBase
     public CanvasGroup m_Group;
     public Text Label_Txt;
 
-    private AsyncOperation m_Opatation;
+    private AsyncOperation m_Operation;
 
     private void Start()
     {

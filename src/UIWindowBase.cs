@@ -70,14 +70,13 @@ public class UIWindowBase : MonoBehaviour
             _color.a = 0;
             mask.color = _color;
         }
-        Vector3 endPos = pos;
         Vector3 startPos = transform.position;
         float duration = 0.5f;
         yield return new WaitWhile(() =>
         {
             // Over 0.5 s the window moves from its start point to pos while its scale shrinks from
             // 1 to 0, and then it closes.
-            transform.position = Vector3.Lerp(startPos, endPos, 1 - duration / 0.5f);
+            transform.position = Vector3.Lerp(startPos, pos, 1 - duration / 0.5f);
             transform.localScale = Vector3.one * (duration / 0.5f);
             duration -= Time.unscaledDeltaTime;
             return duration > 0;
